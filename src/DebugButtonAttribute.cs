@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DebugButtonAttribute : PropertyAttribute
+{
+    public string description;
+
+    public DebugButtonAttribute(string Description)
+    {
+        description = Description;
+    }
+}

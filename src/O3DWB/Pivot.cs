@@ -1,0 +1,12 @@
+/*
+ * Pivot choices: an object's center or its bottom center.
+ */
+namespace O3DWB {
+
+	public enum Pivot
+	{
+		Center,
+		BottomCenter
+	}
+
+}

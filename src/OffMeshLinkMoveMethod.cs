@@ -1,0 +1,10 @@
+/// <summary>
+/// Ways to cross an off-mesh link: teleport, normal speed, a parabola or a curve.
+/// </summary>
+public enum OffMeshLinkMoveMethod
+{
+	Teleport,
+	NormalSpeed,
+	Parabola,
+	Curve
+}

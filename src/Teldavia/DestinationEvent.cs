@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace Teldavia
+{
+    public class DestinationEvent : UnityEvent<Vector3>{}
+}
