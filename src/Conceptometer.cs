@@ -101,6 +101,12 @@ public class ConceptWorld
     public ConceptEpisode[] episodes;
 }
 
+[Serializable]
+public class ConceptEpisode
+{
+    public ConceptChallenge[] challenges;
+}
+
 [System.Serializable]
 public class StatusInfo
 {

@@ -2,7 +2,6 @@
  * Empty MonoBehaviour with no fields or behaviour of its own.
  */
 using Cinemachine;
-using Teldavia.AI;
 using UnityEngine;
 
 public class DialogCameraController : MonoBehaviour {

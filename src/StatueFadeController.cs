@@ -1,6 +1,5 @@
 using Teldavia;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 public class StatueFadeController : MonoBehaviour
 {

@@ -11,7 +11,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Teldavia.Persistence;
 using DG.Tweening;
-using UnityEngine.Rendering;
 
 namespace Teldavia
 {

@@ -242,4 +242,16 @@ namespace Teldavia
             return result;
         }
     }
+
+    public class k<TNumber, TItem>
+    {
+        public TNumber Number;
+        public TItem Item;
+
+        public k(TNumber number, TItem item)
+        {
+            Number = number;
+            Item = item;
+        }
+    }
 }

@@ -73,7 +73,7 @@ namespace Teldavia
             }
 
             Singleton<AudioManager>.Instance.StopAll();
-            SceneManager.LoadScene((int)TeldaviaScene.LOGIN);
+            SceneManager.LoadScene((int)TeldaviaScene.Login);
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace Teldavia
             }
 
             Singleton<AudioManager>.Instance.StopAll();
-            SceneManager.LoadScene((int)TeldaviaScene.MAP);
+            SceneManager.LoadScene((int)TeldaviaScene.Map);
         }
         /// <summary>
         /// carrega um episodio

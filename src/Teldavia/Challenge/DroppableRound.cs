@@ -1,4 +1,3 @@
-using Teldavia.Flix;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Teldavia.Challenge.Data;
-using Flix;
 using UnityEngine;
 
 namespace Teldavia.Challenge.UI

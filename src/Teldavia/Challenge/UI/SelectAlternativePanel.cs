@@ -1,6 +1,5 @@
 using Teldavia.Challenge.Data;
 
-using Flix;
 
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Flix;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

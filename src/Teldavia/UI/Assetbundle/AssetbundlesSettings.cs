@@ -1,5 +1,4 @@
 using Teldavia.Assetbundle;
-using Teldavia.Balance;
 using Teldavia.Persistence;
 using DG.Tweening;
 using System.Collections;
