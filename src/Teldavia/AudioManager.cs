@@ -259,7 +259,7 @@ namespace Teldavia
         /// <summary>
         /// maxVol is an AudioSource volume from 0 to 1, not the 0–100 setting scale.
         /// </summary>
-        public void PlaySFXSustain(SFX sfx, AudioSource audioSource, float maxVol)
+        public void PlaySFXSustain(SFX sfx, AudioSource audioSource, float maxVol = 1)
         {
             audioSource.clip = _audioPool.GetSFX(sfx);
             audioSource.volume = 0;
