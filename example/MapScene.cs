@@ -43,7 +43,7 @@ namespace Example
             cam.tag = "MainCamera";
             cam.transform.position = new Vector3(0, 0, -10);
             Build.Add<EventSystem>("EventSystem");
-            var prefab = Host.Prefab("MapBtn", go => Button(go.transform));
+            var prefab = Host.Prefab(() => Button(null).gameObject);
 
             var map = Build.Add<MapController>("Map");
             var bounds = map.gameObject.AddComponent<BoxCollider2D>();

@@ -25,7 +25,7 @@ namespace UnityEngine
             {
                 double m12 = 2.0 * (y * z - w * x), m10 = 2.0 * (x * y + w * z), m11 = 1 - 2.0 * (x * x + z * z), c = Math.Sqrt(m10 * m10 + m11 * m11);
                 double ax = Math.Atan2(-m12, c), ay, az = 0;
-                if (c > 3e-4) { ay = Math.Atan2(2.0 * (x * z + w * y), 1 - 2.0 * (x * x + y * y)); az = Math.Atan2(m10, m11); }
+                if (c > 6e-4) { ay = Math.Atan2(2.0 * (x * z + w * y), 1 - 2.0 * (x * x + y * y)); az = Math.Atan2(m10, m11); }
                 else ay = Math.Atan2(-2.0 * (x * z - w * y), 1 - 2.0 * (y * y + z * z));
                 return new Vector3(Deg(ax), Deg(ay), Deg(az));
             }
