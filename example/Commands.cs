@@ -15,7 +15,14 @@ namespace Example
     public static class Commands
     {
         // Runs one command line; returns what it prints (show) or why it was ignored, else "".
+        // Like the engine's event system, an exception thrown by a handler is logged, not raised.
         public static string Run(string line)
+        {
+            try { return Apply(line); }
+            catch (Exception e) { Debug.LogException(e); return "error: " + e.Message; }
+        }
+
+        static string Apply(string line)
         {
             var p = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (p.Length == 0) return "";

@@ -205,6 +205,7 @@ namespace Example
             var answer = (AnswerPanel)tablet.Get("_answerPanel");
             var panel = Build.Add<SelectAlternativePanel>("Alternatives", answer.transform);
             var group = panel.gameObject.AddComponent<ToggleGroup>();
+            group.allowSwitchOff = true;
             var items = new System.Collections.Generic.List<SelectionItemUI>();
             for (int i = 1; i <= 5; i++)
             {
@@ -216,6 +217,7 @@ namespace Example
                 items.Add(item);
             }
             panel.Set("_toggleGroup", group).Set("_alternativeItems", items);
+            answer.Set("_selectAlternativePanel", panel);
             panel.gameObject.SetActive(false);
             var aftermath = (AftermathUI)tablet.Get("_aftermathUI");
             Build.Btn("AftermathOK", aftermath.transform, tablet.CloseAftermatchEpisode);

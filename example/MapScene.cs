@@ -76,7 +76,8 @@ namespace Example
             var zoom = Build.Add<MapZoomController>("MapZoom");
             zoom.Set("_camera", cam).Set("_zoomAnimTime", 0.5f).Set("_zoomLabel", Build.Tmp("ZoomLabel", zoom.transform));
             Build.Btn("ZoomButton", zoom.transform, zoom.ZoomToogle);
-            Tablet(null);
+            var tablet = Tablet(null);
+            Build.Btn("CloseTabletButton", tablet.transform.Find("TabletScreen"), map.CloseTablet);
         }
 
         // Four challenges of three stars each, as RadarUI and AftermathUI hold them (their own struct types).

@@ -27,7 +27,6 @@ namespace Example
         public static void Main(string[] args)
         {
             var data = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("TELDAVIA_DATA") ?? "userdata";
-            Directory.CreateDirectory(data);
             Host.DataPath = Path.GetFullPath(data);
             Register();
             SceneManager.LoadScene(0);
@@ -41,8 +40,11 @@ namespace Example
 
             var clock = Stopwatch.StartNew();
             long frame = 0, resume = 0;
-            while (!Host.QuitRequested)
+            while (true)
             {
+                Host.Step(1f / Fps);
+                frame++;
+                if (Host.QuitRequested) break;
                 if (frame >= resume)
                 {
                     if (lines.TryTake(out var line))
@@ -56,11 +58,8 @@ namespace Example
                             if (output != "") Console.WriteLine(output);
                         }
                     }
-                    else if (lines.IsCompleted) break;
+                    else if (lines.IsCompleted) Application.Quit();
                 }
-                if (Host.QuitRequested) break;
-                Host.Step(1f / Fps);
-                frame++;
                 var ahead = frame * 1000 / Fps - clock.ElapsedMilliseconds;
                 if (ahead > 0) Thread.Sleep((int)ahead);
             }

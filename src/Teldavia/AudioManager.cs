@@ -209,7 +209,7 @@ namespace Teldavia
                  _bgmAS.Play();
              });
 
-            float vol = _dialogueMode ? _currentBGMVolume * 0.1f : _currentBGMVolume;
+            float vol = _dialogueMode ? PersistenceManager.Instance.GetFloat("S_VOLUME_BGM", _maxVolume) * 0.1f : _currentBGMVolume;
             seq.Append(_bgmAS.DOFade(vol / _maxVolume, 0.3f));
 
             seq.Play();

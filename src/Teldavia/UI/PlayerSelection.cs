@@ -44,6 +44,7 @@ namespace Teldavia.UI
 
         public void InitializeMenu()
         {
+            _menuInitialized = true;
             if (PersistenceManager.Instance.GetString("HERO_PATH").Equals(_aventureiroResourcePath))
             {
                 SelectAventureiro(false);
@@ -54,8 +55,6 @@ namespace Teldavia.UI
             }
 
             _lbl.transform.DOScale(1.1f, 0.8f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo);
-
-            _menuInitialized = true;
         }
 
         public void SelectAventureiro(bool playSound = true)

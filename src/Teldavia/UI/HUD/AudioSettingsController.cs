@@ -23,16 +23,16 @@ namespace Teldavia.UI.HUD
 
         private void OnEnable()
         {
-            var volume = Singleton<PersistenceManager>.Instance.GetFloat("S_VOLUME_MASTER", 0f);
+            var volume = Singleton<PersistenceManager>.Instance.GetFloat("S_VOLUME_MASTER", 100f);
             _volumeSliderMaster.value = volume;
 
-			volume = Singleton<PersistenceManager>.Instance.GetFloat("S_VOLUME_BGM", 0f);
+			volume = Singleton<PersistenceManager>.Instance.GetFloat("S_VOLUME_BGM", 100f);
             _volumeSliderBGM.value = volume;
 
-			volume = Singleton<PersistenceManager>.Instance.GetFloat("S_VOLUME_SFX", 0f);
+			volume = Singleton<PersistenceManager>.Instance.GetFloat("S_VOLUME_SFX", 100f);
             _volumeSliderSFX.value = volume;
 
-            volume = Singleton<PersistenceManager>.Instance.GetFloat("S_VOLUME_DIALOGUE", 0f);
+            volume = Singleton<PersistenceManager>.Instance.GetFloat("S_VOLUME_DIALOGUE", 100f);
             _volumeSliderDialogue.value = volume;
         }
         public void SetVolumeMaster(float volume)

@@ -90,10 +90,10 @@ namespace UnityEngine.SceneManagement
                 if (g.sceneData == old && g.transform.parent == null) Engine.Kill(g);
             old.isLoaded = false;
             var s = new SceneData { name = reg.name, path = reg.path, buildIndex = reg.buildIndex, isLoaded = true };
-            Engine.loading = s;
+            // As in Unity's single-mode load, the new scene is already the active one during its Awake/OnEnable.
+            Engine.loading = Engine.active = s;
             try { Engine.Build(s, reg.build ?? (() => { })); }
             finally { Engine.loading = null; }
-            Engine.active = s;
             Time.timeSinceLevelLoad = 0;
             Raise(activeSceneChanged, new object[] { new Scene(old), new Scene(s) });
             Raise(sceneLoaded, new object[] { new Scene(s), LoadSceneMode.Single });
