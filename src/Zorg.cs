@@ -97,7 +97,7 @@ public class Zorg : InteractableBase
         Vector3 correctPosition, direction = Vector3.zero;
         float distance = 0;
         _animator.SetBool(AnimationsID.ZorgMove, true);
-
+        _agent.isStopped = false;
 
         for (; ; )
         {

@@ -15,6 +15,14 @@ namespace Game.Tests
         public static AudioManager Am;
         public static AudioSource Src(string name) => (AudioSource)Am.Get(name);
         public static AudioClip Clip(SFX s) => Am.GetClip(s);
+        public static FeedbackUI Feedback()
+        {
+            var fb = Build.Add<FeedbackUI>("FeedbackUI");
+            var panel = Build.Go("Panel", fb.transform, typeof(RectTransform));
+            return fb.Set("_panel", panel.GetComponent<RectTransform>()).Set("_canvasGroup", Build.Group(fb.gameObject, false))
+              .Set("_text", Build.Tmp("Text", panel.transform)).Set("_buttons", new[] { Build.Add<Button>("OK", panel.transform) });
+        }
+        public static Teldavia.Challenge.UI.Tablet Tablet() => Build.Add<Teldavia.Challenge.UI.Tablet>("Tablet").Set("_tabletVTGO", Build.Go("VT")).Set("_hiddenGOs", new GameObject[0]);
         public static void Scenes(Action login = null, Action map = null)
         {
             foreach (SFX s in Enum.GetValues(typeof(SFX)))
@@ -39,7 +47,12 @@ namespace Game.Tests
 
     public class AudioTests : GameTest
     {
-        static void Aggro(string e) => ((Action<Zorg>)typeof(Zorg).GetField(e, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null))(null);
+        // Raises Zorg's static aggro event for this test's manager only (managers of earlier tests stay subscribed).
+        static void Aggro(string e)
+        {
+            foreach (var d in ((Delegate)typeof(Zorg).GetField(e, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).GetInvocationList())
+                if (d.Target == (object)Rig.Am) d.DynamicInvoke(new object[] { null });
+        }
 
         [Fact]
         public void J29_Audio()

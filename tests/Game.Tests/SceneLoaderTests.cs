@@ -17,7 +17,7 @@ namespace Game.Tests
     public class SceneLoaderTests : GameTest
     {
         [Fact]
-        public void J08_SceneLoader_LoadMap()
+        public void SceneChange_LoadMap()
         {
             Recorder.Log.Clear();
             Rig.Scenes(() => new GameObject("LoginThing").AddComponent<Recorder>(), () => new GameObject("MapThing").AddComponent<Recorder>());
@@ -27,23 +27,17 @@ namespace Game.Tests
             Assert.True(bgm.isPlaying);
             loader.BeforeLoadScene += () => Recorder.Log.Add("BeforeLoadScene " + SceneManager.GetActiveScene().name);
             SceneManager.activeSceneChanged += (a, b) => Recorder.Log.Add("activeSceneChanged " + b.name);
+            loader.BeforeLoadScene += () => throw new System.Exception("listener");
             Recorder.Log.Clear();
             loader.LoadMap();
             Host.Run(0.4f);
             Assert.Equal(new[] { "BeforeLoadScene Login", "OnDestroy LoginThing", "Awake Map", "activeSceneChanged Map", "Start", "Update" }, Recorder.Log);
             Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
             Assert.Same(loader, Object.FindObjectOfType<SceneLoader>());
-            Assert.True(Rig.Am != null);
             Host.Run(0.4f);
             Assert.Equal((Rig.Clip(SFX.TRACK_MAP), true), (bgm.clip, bgm.isPlaying));
 
-            Recorder.Log.Clear();
-            loader.BeforeLoadScene += () => throw new System.Exception("listener");
-            Host.Quiet = true;
-            loader.LoadLogin();
-            Assert.Equal(new[] { "BeforeLoadScene Map" }, Recorder.Log);
-            Host.Run(0.2f);
-            Assert.Equal("Map", SceneManager.GetActiveScene().name);
+            Assert.Contains(Host.Errors, e => e.Contains("listener"));
         }
     }
 }

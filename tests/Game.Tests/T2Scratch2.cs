@@ -62,7 +62,7 @@ namespace Game.Tests
             Host.Run(2);
             o.WriteLine($"attack zpos {z.transform.position} fwd {z.transform.forward} zattack {z.Get("_animator") is Animator za && za.GetBool("Attack")} energy {p.CurrentEnergy}");
             z.GetComponent<ZorgAnimEventProxy>();
-            z.gameObject.SendMessage("HitPlayer"); Host.Step();
+            z.gameObject.AddComponent<ZorgAnimEventProxy>().Set("_zorg", z); z.gameObject.SendMessage("TryHitPlayer"); Host.Step();
             o.WriteLine($"hit energy {p.CurrentEnergy} anim {anim.GetBool("Hit")} last {sfx.oneShots.LastOrDefault()?.name} hitfx {p.GetComponentsInChildren<ParticleSystem>().FirstOrDefault(x => x.name.StartsWith("HitFx"))?.isPlaying}");
             Host.Run(1);
             o.WriteLine($"fill {eb.transform.Find("EnergyFill").GetComponent<Image>().fillAmount}");

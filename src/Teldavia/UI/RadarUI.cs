@@ -65,7 +65,7 @@ namespace Teldavia.UI {
         }
 
         public void OpenChallenge(int c) {
-            if(UserProfile.Instance.loginInfo.role == "Professor")
+            if(c > 0 && UserProfile.Instance.loginInfo.role == "Professor")
             {
                 MapController.instance.CloseTablet();
                 CameraFade.Instance.FadeIn(() => {
