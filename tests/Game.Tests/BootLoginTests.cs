@@ -106,7 +106,7 @@ namespace Game.Tests
         {
             Server.Stop();
             Boot(false);
-            Assert.True(Wait("Pacote Básico de dados extras não encontrado"));
+            var sw = System.Diagnostics.Stopwatch.StartNew(); Assert.True(Wait("Pacote Básico de dados extras não encontrado"), sw.ElapsedMilliseconds + " " + Time.time + Commands.Show());
             Do("click FeedbackOK");
             Assert.True(Until(() => Group("BundleSettings").alpha == 1 && Shows("BundlesTotal: 0 B")), Commands.Show());
             Assert.Contains("BundleName: Básico\ntext  BundleState: Não encontrado", Commands.Show());

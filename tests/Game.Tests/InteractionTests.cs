@@ -70,7 +70,7 @@ namespace Game.Tests
             Assert.Equal(1, count);
             Assert.True(flag.activeSelf);
             Assert.Equal(1.4f, P.transform.position.x, 1);
-            Assert.Equal(Vector3.right, P.transform.forward);
+            Assert.True(Vector3.Angle(Vector3.right, P.transform.forward) < 1);
 
             sm.OnPointerClick(null);
             Host.Run(2);

@@ -299,18 +299,21 @@ namespace Game.Tests
                 lever.posRef2.localPosition = new Vector3(0, 0, 2);
                 lever.OnLeverOn = new UnityEvent();
                 lever.OnLeverOnCinematic = cine;
-                lever.Set("_onOffLit", Build.Add<MeshRenderer>("Lit", lever.transform));
+                var lit = Build.Add<MeshRenderer>("Lit", lever.transform);
+                lit.material = new Material(Shader.Find("Standard"));
+                lever.Set("_onOffLit", lit);
                 lever.gameObject.AddComponent<LeverState>().Set("_lever", lever);
                 round.stateResolvers = new Component[] { dial, lever }.Select(x => x.gameObject.AddComponent<StateResolverWrapper>()).ToArray();
                 round.counts = new[] { ("Red", 0), ("Green", 1), ("ON", 1), ("OFF", 0) }.Select(p => new StateDictionary { state = p.Item1, count = p.Item2 }).ToArray();
             });
             ch.StartChallenge();
             Click("Dial");
-            Until(() => log.Count == 1, 15); Assert.True(log.Count == 1, dial.GetState() + string.Join("\n", Host.Errors) + PlayerController.instance.transform.position);
+            Assert.True(Until(() => log.Count == 1, 15));
             Assert.Equal("Green", dial.GetState());
             Click("Lever");
-            Until(() => Stars("1")[1] == 2, 15); Assert.True(Stars("1")[1] == 2, string.Join(",", log) + string.Join("\n", Host.Errors) + PlayerController.instance.transform.position + GameObject.Find("Lever").GetComponent<Lever>().IsOn);
+            Assert.True(Until(() => Stars("1")[1] == 2, 15));
             Assert.Equal(new[] { "e1" }, log);
+            Assert.Empty(Host.Errors);
         }
     }
 }
