@@ -91,6 +91,7 @@ public class ActivateBlockerAction : ActionBase
         parameter.waitFinish = this.waitFinish;
         parameter.delayBeforeExecution = this.delayBeforeExecution;
         parameter.targets = this.targets;
+        parameter.setActive = this.setActive;
         return parameter;
     }
 
@@ -151,6 +152,7 @@ public class AnimationAction : ActionBase
         parameter.waitFinish = this.waitFinish;
         parameter.delayBeforeExecution = this.delayBeforeExecution;
         parameter.animator = this.animator;
+        parameter.animators = this.animators;
         parameter.parameterName = this.parameterName;
         parameter.paramterNameHash = this.paramterNameHash;
         parameter.parameterType = this.parameterType;
@@ -338,6 +340,7 @@ public class MoveFlixAction : ActionBase
         parameter.waitFinish = this.waitFinish;
         parameter.delayBeforeExecution = this.delayBeforeExecution;
         parameter.destination = this.destination;
+        parameter.lookAt = this.lookAt;
         return parameter;
     }
 
@@ -389,6 +392,7 @@ public class NPCControllerAction : ActionBase
         parameter.waitFinish = this.waitFinish;
         parameter.delayBeforeExecution = this.delayBeforeExecution;
         parameter.npcSetMove = new List<NPCMoveConfig>(this.npcSetMove);
+        parameter.delayBetweenMovements = this.delayBetweenMovements;
         
         return parameter;
     }
@@ -437,6 +441,7 @@ public class ParticleSystemAction : ActionBase
         parameter.waitFinish = this.waitFinish;
         parameter.delayBeforeExecution = this.delayBeforeExecution;
         parameter.particleSystem = this.particleSystem;
+        parameter.delayBetweenParticles = this.delayBetweenParticles;
         parameter.play = this.play;
         return parameter;
     }
@@ -474,6 +479,7 @@ public class PlayerAction : ActionBase
         parameter.waitFinish = this.waitFinish;
         parameter.delayBeforeExecution = this.delayBeforeExecution;
         parameter.freeze = this.freeze;
+        parameter.enableNavMeshAgent = this.enableNavMeshAgent;
 
         return parameter;
     }
@@ -557,6 +563,8 @@ public class ShowDialogAction : ActionBase
         parameter.target = this.target;
         parameter.fadeIn = this.fadeIn;
         parameter.keepOpen = this.keepOpen;
+        parameter.stayOnThisCam = this.stayOnThisCam;
+        parameter.virtualCamera = this.virtualCamera;
         parameter.dialogueItemIndex = this.dialogueItemIndex;
         parameter.audioClip = this.audioClip;
         
@@ -653,6 +661,7 @@ public class SoundAction : ActionBase
         parameter.sfx = this.sfx;
         parameter.audioSource = this.audioSource;
         parameter.audio3DPosition = this.audio3DPosition;
+        parameter.resourceSFX = this.resourceSFX;
 
         return parameter;
     }
@@ -714,6 +723,7 @@ public class TabletAction : ActionBase
         parameter.waitFinish = this.waitFinish;
         parameter.delayBeforeExecution = this.delayBeforeExecution;
         parameter.open = this.open;
+        parameter.unfreezePlayer = this.unfreezePlayer;
 
         return parameter;
     }

@@ -22,7 +22,7 @@ public class TransformAction : ActionBase
 
         action.waitFinish = waitFinish;
         action.delayBeforeExecution = delayBeforeExecution;
-        action.targets = new List<TransformConfig>();
+        action.targets = new List<TransformConfig>(targets);
 
         return action;
     }

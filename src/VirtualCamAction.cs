@@ -19,6 +19,7 @@ public class VirtualCamAction : ActionBase {
 		action.waitFinish = waitFinish;
 		action.delayBeforeExecution = delayBeforeExecution;
 		action.selectedVT = selectedVT; 
+		(action.duration, action.unfreeze) = (duration, unfreeze);
 		return action;
 	}
 	public override IEnumerator Execute () {

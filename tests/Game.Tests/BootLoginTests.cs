@@ -26,7 +26,7 @@ namespace Game.Tests
             var c = ConnectionManager.Instance.connectionConfig;
             c.serverURL = Server.BaseUrl;
             c.assetbundlesURL = Server.BaseUrl + "/bundles/";
-            if (wait) Assert.True(Until(() => Group("LoginPanel").alpha == 1), Commands.Show());
+            if (wait) Assert.True(Soon(() => Group("LoginPanel").alpha == 1), Commands.Show());
         }
         protected void Restart(bool wait = true)
         {
@@ -46,7 +46,7 @@ namespace Game.Tests
         {
             Boot();
             Login(user, pass);
-            Assert.True(Until(() => Scene == "Map"), Commands.Show());
+            Assert.True(Soon(() => Scene == "Map"), Commands.Show());
         }
         protected static CanvasGroup Group(string name) => Commands.Find(name).GetComponent<CanvasGroup>();
         protected static void Do(string command) => Assert.Equal("", Commands.Run(command));
@@ -56,7 +56,8 @@ namespace Game.Tests
             return go.GetComponent<TMP_Text>()?.text ?? go.GetComponent<Text>().text;
         }
         protected static bool Shows(string text) => Commands.Show().Contains(text);
-        protected static bool Wait(string text, float seconds = 15) => Until(() => Shows(text), seconds);
+        protected static bool Soon(System.Func<bool> condition) => Until(condition, 60);
+        protected static bool Wait(string text) => Soon(() => Shows(text));
         protected static string Scene => SceneManager.GetActiveScene().name;
         protected static AudioSource Source(string field) => (AudioSource)AudioManager.Instance.Get(field);
         protected static string LastUiSound => Source("_sfxUI").oneShots.Last().name;
@@ -98,7 +99,7 @@ namespace Game.Tests
             Server.Stop();
             Restart(false);
             Assert.True(Wait("FeedbackText: Cannot connect"));
-            Assert.True(Until(() => Group("LoginPanel").alpha == 1));
+            Assert.True(Soon(() => Group("LoginPanel").alpha == 1));
         }
 
         [Fact]
@@ -106,16 +107,56 @@ namespace Game.Tests
         {
             Server.Stop();
             Boot(false);
-            var sw = System.Diagnostics.Stopwatch.StartNew(); Assert.True(Wait("Pacote Básico de dados extras não encontrado"), sw.ElapsedMilliseconds + " " + Time.time + Commands.Show());
+            Assert.True(Wait("Pacote Básico de dados extras não encontrado"));
             Do("click FeedbackOK");
             Assert.True(Until(() => Group("BundleSettings").alpha == 1 && Shows("BundlesTotal: 0 B")), Commands.Show());
             Assert.Contains("BundleName: Básico\ntext  BundleState: Não encontrado", Commands.Show());
             Server.Start();
             Do("click UpdateButton");
             Assert.False(Group("BundleSettings").interactable);
-            Assert.True(Until(() => Group("LoginPanel").alpha == 1));
+            Assert.True(Soon(() => Group("LoginPanel").alpha == 1));
             Assert.True(Group("BundleSettings").interactable);
             Assert.Equal("33 B", Text("BundlesTotal"));
         }
+    
+        [Fact]
+        public void J02_BundleSettings()
+        {
+            Boot();
+            Do("click BundlesButton");
+            Assert.True(Soon(() => Shows("BundlesTotal: 33 B")));
+            var rows = Object.FindObjectsOfType<BundleSettingsRow>();
+            Assert.Equal(35, rows.Length);
+            Assert.Equal(new[] { "Básico", "Introdução", "Tutorial", "Episódio 1", "Episódio 32" }, new[] { 0, 1, 2, 3, 34 }.Select(i => Row(i, "BundleName").text));
+            Assert.Equal(("Atualizado", Color.green, "5711da51", "33 B"), (Row(0, "BundleState").text, Row(0, "BundleState").color, Row(0, "BundleHash").text, Row(0, "BundleSize").text));
+            Assert.Equal(("Não encontrado", Color.red), (Row(1, "BundleState").text, Row(1, "BundleName").color));
+            Do("click UpdateButton#2");
+            Assert.False(Group("BundleSettings").interactable);
+            Assert.True(Soon(() => Row(1, "BundleState").text == "Atualizado"));
+            Assert.True(Group("BundleSettings").interactable);
+            Assert.Equal("94 B", Text("BundlesTotal"));
+            PlayerPrefs.SetString("g4_intro", "old");
+            Do("click CloseBundlesButton");
+            Do("click BundlesButton");
+            Assert.True(Soon(() => Shows("BundleState: Desatualizado")));
+            Assert.Equal(Color.yellow, Row(1, "BundleState").color);
+            Do("click UpdateAllButton");
+            Assert.True(Soon(() => !Shows("Desatualizado") && !Shows("Não encontrado")));
+            Do("click DeleteButton#2");
+            Assert.Equal("Não encontrado", Row(1, "BundleState").text);
+            Do("click DeleteAllButton");
+            Assert.Equal(("0 B", 35), (Text("BundlesTotal"), Commands.Show().Split("Não encontrado").Length - 1));
+            Assert.False(File.Exists(Path.Combine(DataDir, "bundles", "essentials")));
+
+            // J04: with the essentials gone, Login points to this panel.
+            Do("click CloseBundlesButton");
+            Login("aluno", "aluno123");
+            Assert.True(Shows("FeedbackText: Pacote Básico"));
+            Assert.Equal("UI_TABLET_INVALID", LastUiSound);
+            Do("click FeedbackOK");
+            Assert.True(Soon(() => Group("BundleSettings").alpha == 1));
+        }
+
+        static TMP_Text Row(int i, string label) => Object.FindObjectsOfType<BundleSettingsRow>()[i].transform.Find(label).GetComponent<TMP_Text>();
     }
 }

@@ -1,10 +1,8 @@
-using System;
 using System.Linq;
 using System.Net.Http;
 using Example;
 using Newtonsoft.Json.Linq;
 using Teldavia;
-using Teldavia.Challenge;
 using Teldavia.Challenge.UI;
 using Teldavia.Network;
 using Teldavia.Persistence;
@@ -45,10 +43,6 @@ namespace Game.Tests
         {
             Host.LoadScene("Assets/Scenes/T4E" + n + ".unity");
             Host.Step();
-            // The example's tablet lacks this link (answer panel -> selection panel).
-            var ap = (AnswerPanel)Tablet.instance.Get("_answerPanel");
-            if (ap.Get("_selectAlternativePanel") == null)
-                ap.Set("_selectAlternativePanel", ap.transform.Find("Alternatives").GetComponent<SelectAlternativePanel>());
         }
 
         protected static void Click(string name) => Assert.Equal("", Commands.Run("click " + name));

@@ -55,7 +55,7 @@ namespace Game.Tests
             Assert.Equal(10f, AudioManager.Instance.Get("_currentBGMVolume"));
             Assert.True(P.Freezed && Live(1));
             Assert.False(flix.followingPlayer);
-            Host.Run(1.5f);
+            Host.Run(3);
             Assert.False(flix.animator.GetBool("IsTalking"));
             Assert.False(done);
 
@@ -148,11 +148,11 @@ namespace Game.Tests
             Host.Step();
             Assert.True(P.Freezed && Live(1));
             Assert.False(Live(0));
-            Host.Run(3.5f);
+            Host.Run(3.6f);
             Assert.True(Live(0));
             Assert.False(Live(1));
             Assert.True(P.Freezed);
-            Host.Run(1.6f);
+            Host.Run(1.5f);
             Assert.True(done);
             Assert.False(P.Freezed);
             shot.duration = 0;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Example;
 using Teldavia;
 using UnityEngine;
@@ -17,6 +18,9 @@ namespace Game.Tests
 
         protected void Episode(int n = 1, string hero = LoginScene.HeroAventureiroPath)
         {
+            // Host.Reset drops objects without OnDisable: clear the game's static events of earlier tests' subscribers.
+            foreach (var (type, name) in new[] { (typeof(Zorg), "StartAggro"), (typeof(Zorg), "StopAggro"), (typeof(CollectableEnergyCube), "OnCubeConsumed") })
+                type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             Program.Register();
             PlayerPrefs.SetString("HERO_PATH", hero);
             Host.LoadScene("Login");

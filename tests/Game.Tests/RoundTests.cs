@@ -122,7 +122,10 @@ namespace Game.Tests
             Click("SortButton1");
             Click("SortButton1");
             Assert.Equal("1,,,", Ranks);
-            Sort(2, 3);
+            Click("ClearButton");
+            Assert.Equal(",,,", Ranks);
+            Assert.Equal("UI_TABLET_CLEAR", UiSfx);
+            Sort(1, 2, 3);
             Host.Step();
             Assert.Equal(",,,", Ranks);
             Assert.Equal(new[] { "own", "e1" }, log);

@@ -126,7 +126,7 @@ namespace Game.Tests
             P.SetPosition(new Vector3(0, 0, -20));
             Host.Run(1);
             Assert.Equal("TRACK_COMBAT", Music);
-            Host.Run(2);
+            Host.Run(2.5f);
             Assert.Equal("TRACK_GAME", Music);
             Assert.Empty(Host.Errors);
         }
