@@ -157,6 +157,93 @@ namespace Game.Tests
             Assert.True(Soon(() => Group("BundleSettings").alpha == 1));
         }
 
+        [Fact]
+        public void J03_Avatar()
+        {
+            Boot();
+            Do("click AventureiroButton");
+            Assert.Equal(("aventureiro_selected", "aventureira"), (Sprite("AventureiroButton"), Sprite("AventureiraButton")));
+            Assert.Equal((LoginScene.HeroAventureiroPath, "UI_TABLET_CLICK_SELECTION"), (PlayerPrefs.GetString("HERO_PATH"), LastUiSound));
+            Do("click AventureiraButton");
+            Assert.Equal(("aventureiro", "aventureira_selected"), (Sprite("AventureiroButton"), Sprite("AventureiraButton")));
+            Assert.Equal(LoginScene.HeroAventureiraPath, PlayerPrefs.GetString("HERO_PATH"));
+        }
+
+        [Fact]
+        public void J04_OnlineLogin()
+        {
+            Boot();
+            Do("click LoginButton");
+            Assert.True(Shows("FeedbackText: Favor digitar usuário e senha."));
+            Assert.Equal("UI_TABLET_INVALID", LastUiSound);
+            Do("click FeedbackOK");
+            Login("aluno", "errada");
+            Assert.False(Commands.Find("LoginButton").GetComponent<Button>().interactable);
+            Assert.True(Wait("FeedbackText: Usuário ou senha inválidos."));
+            Assert.True(Commands.Find("LoginButton").GetComponent<Button>().interactable);
+            Do("click FeedbackOK");
+            Do("click RememberToggle");
+            Login("aluno", "aluno123");
+            bool logging = false, syncing = false;
+            Assert.True(Soon(() =>
+            {
+                logging |= Shows("Efetuando login.");
+                syncing |= Shows("Sincronizando dados.");
+                return Scene == "T4_Intro";
+            }));
+            Assert.True(logging && syncing);
+            Assert.Equal(("Aluno Teste", "aluno", 1), (UserProfile.Instance.loginInfo.name, PlayerPrefs.GetString("UserLogin"), PlayerPrefs.GetInt("RememberUserLogin")));
+        }
+
+        [Fact]
+        public void J05_OfflineLogin()
+        {
+            Seed("aluno", "aluno123", 0, (1, new[] { 3, 0, 0, 0 }));
+            LoginToMap("aluno", "aluno123");
+            Server.Stop();
+            Restart();
+            Login("aluno", "errada");
+            Assert.True(Wait("FeedbackText: Usuário ou senha inválidos."));
+            Login("ninguem", "x");
+            Assert.True(Wait("FeedbackText: Falha ao realizar login."));
+            Assert.True(Commands.Find("LoginButton").GetComponent<Button>().interactable);
+            Login("aluno", "aluno123");
+            Assert.True(Wait("FeedbackText: Login offline"));
+            Assert.True(Soon(() => Scene == "Map"));
+            Assert.Equal(3, UserProfile.Instance.GetTotalStars());
+        }
+
+        [Fact]
+        public void J06_Guest()
+        {
+            Boot();
+            Do("type UserField aluno");
+            Do("click RememberToggle");
+            Do("click GuestToggle");
+            Assert.Contains("input UserField: \ninput PassField: \n", Commands.Show());
+            Assert.Contains("toggle RememberToggle: off", Commands.Show());
+            Assert.StartsWith("ignored", Commands.Run("type UserField aluno"));
+            Assert.StartsWith("ignored", Commands.Run("click RememberToggle"));
+            Do("click LoginButton");
+            Assert.Equal("UI_LOGIN_ACCEPTED", LastUiSound);
+            Assert.True(Soon(() => Scene == "T4_Intro"));
+            Assert.True(UserProfile.Instance.IsGuest);
+        }
+
+        [Fact]
+        public void J07_Intro()
+        {
+            Boot();
+            Do("click GuestToggle");
+            Do("click LoginButton");
+            Assert.True(Soon(() => Scene == "T4_Intro"));
+            bool loading = false;
+            Assert.True(Soon(() => (loading |= Shows("FeedbackText: Carregando...")) && Scene == "T4E0" && !Shows("Carregando")));
+            Assert.True(File.Exists(Path.Combine(DataDir, "bundles", "g4e0")));
+        }
+
+        static string Sprite(string name) => Commands.Find(name).GetComponent<Image>().sprite.name;
+
         static TMP_Text Row(int i, string label) => Object.FindObjectsOfType<BundleSettingsRow>()[i].transform.Find(label).GetComponent<TMP_Text>();
     }
 }

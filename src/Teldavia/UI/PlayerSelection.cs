@@ -37,11 +37,6 @@ namespace Teldavia.UI
 
         bool _menuInitialized;
 
-        void Start()
-        {
-            AvatarSelected = false;
-        }
-
         public void InitializeMenu()
         {
             _menuInitialized = true;
