@@ -40,7 +40,7 @@ public class BridgeActivatorAnim : MonoBehaviour
     IEnumerator ActivateReverseBridge()
     {
         yield return new WaitForSeconds(startDelay);
-        for (int c = bridgeTiles.Length - 1; c > 0; c--)
+        for (int c = bridgeTiles.Length - 1; c >= 0; c--)
         {
             bridgeTiles[c].SetActive(false);
             Singleton<AudioManager>.Instance.PlaySFX(SFX.BRIDGE_TILE_ON, bridgeTiles[c].GetComponent<AudioSource>());

@@ -23,6 +23,8 @@ namespace Game.Tests
               .Set("_text", Build.Tmp("Text", panel.transform)).Set("_buttons", new[] { Build.Add<Button>("OK", panel.transform) });
         }
         public static Teldavia.Challenge.UI.Tablet Tablet() => Build.Add<Teldavia.Challenge.UI.Tablet>("Tablet").Set("_tabletVTGO", Build.Go("VT")).Set("_hiddenGOs", new GameObject[0]);
+        // The example's hero (needs EpisodeScenes.Register) with the tablet its Start wants.
+        public static PlayerController Hero() { Tablet(); return UnityEngine.Object.Instantiate(Resources.Load<GameObject>(LoginScene.HeroAventureiroPath)).GetComponent<PlayerController>(); }
         public static void Scenes(Action login = null, Action map = null)
         {
             foreach (SFX s in Enum.GetValues(typeof(SFX)))

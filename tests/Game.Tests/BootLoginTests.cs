@@ -79,7 +79,7 @@ namespace Game.Tests
             PlayerPrefs.SetString("HERO_PATH", LoginScene.HeroAventureiroPath);
             Boot(false);
             bool loading = false, progress = false;
-            Assert.True(Until(() =>
+            Assert.True(Soon(() =>
             {
                 loading |= Shows("FeedbackText: Carregando...");
                 progress |= Text("ProgressText").StartsWith("Atualizando essentials (V5711da51)");

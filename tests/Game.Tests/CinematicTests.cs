@@ -109,8 +109,7 @@ namespace Game.Tests
             {
                 Build.Add<UnityEngine.EventSystems.EventSystem>("ES");
                 Build.Add<CameraFade>("Fade").canvasGroup = Build.Group(new GameObject("FadeCG"), false);
-                Rig.Tablet();
-                pc = Object.Instantiate(Resources.Load<GameObject>(LoginScene.HeroAventureiroPath)).GetComponent<PlayerController>();
+                pc = Rig.Hero();
                 flix = Build.Add<Flix>("Flix");
                 (flix.animator, flix.agent, flix.updateTime) = (flix.gameObject.AddComponent<Animator>(), flix.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>(), 0.2f);
                 Build.Add<Animator>("FlixDialogo");

@@ -67,7 +67,7 @@ namespace Game.Tests
 
             cb.transform.position = V(10, 0, 0);
             Host.Step();
-            Assert.Equal((V(10, 0, 0), V(10, 0, 0), V(10, 0, 0)), (cb.Polygon[0], fence.Polygon.ToArray().Length == 0 ? V(10, 0, 0) : fence.Polygon[0], filler.Polygon.Count == 0 ? V(10, 0, 0) : filler.Polygon[0]));
+            Assert.Equal(V(10, 0, 0), cb.Polygon[0]);
             fence.Polygon.Add(V(10, 0, 1));
             filler.Polygon.Add(V(10, 0, 1));
             cb.transform.position = V(20, 0, 0);
