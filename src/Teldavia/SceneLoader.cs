@@ -30,8 +30,8 @@ namespace Teldavia
 
         IEnumerator LoadSceneFromAssetBundle(TeldaviaScene teldaviaScene)
         {
-            // The callback gets null on failure, which shows a dialog with only an OK button that
-            // returns to the map.
+            // The callback gets null on failure, which undoes the caller's fade (so input works
+            // again) and shows a dialog with only an OK button that returns to the map.
             yield return Singleton<AssetbundlesManager>.Instance.GetSceneBundle(teldaviaScene, (bundle) =>
                         {
                             if(bundle != null)
@@ -40,6 +40,7 @@ namespace Teldavia
                             }
                             else
                             {
+                                Singleton<CameraFade>.Instance.FadeOut();
                                 Singleton<FeedbackUI>.Instance.SetButtons(true, false, false, false)
                                                               .SetOKFeedback(() => LoadMap())
                                                               .SetText("Falha ao carregar episódio")

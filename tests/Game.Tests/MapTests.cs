@@ -71,5 +71,72 @@ namespace Game.Tests
             Do("click Episode3");
             Assert.Equal(("UI_TABLET_INVALID", false), (LastUiSound, Tablet.instance.IsOpen));
         }
+    
+        [Fact]
+        public void J10_Radar()
+        {
+            StudentMap();
+            Do("click Episode3");
+            Assert.True(Tablet.instance.IsOpen);
+            Assert.True(Soon(() => Tablet.instance.IsRadarOpen() && Active("C1Star2")));
+            Assert.Equal(("Episódio 3", false, false), (Text("RadarTitle"), Active("C1Star3"), Active("C2Star1")));
+            Do("click ConfirmButton");
+            Do("click Challenge2Button");
+            Assert.Equal("UI_TABLET_INVALID", LastUiSound);
+            Host.Run(1);
+            Assert.True(Tablet.instance.IsOpen);
+            Do("click CloseTabletButton");
+            Host.Run(1);
+            Assert.False(Tablet.instance.IsOpen);
+
+            Do("click Episode1");
+            Assert.True(Soon(() => Active("C4Star3")));
+            Do("click Challenge2Button");
+            Assert.True(Soon(() => Scene == "T4E1" && !Shows("Carregando")));
+            Assert.True(EpisodeManager.instance.JustOneChallenge());
+            Assert.Equal(new Vector3(8, 0, -3), PlayerController.instance.transform.position);
+        }
+
+        [Fact]
+        public void J10_Radar_TeacherAndMissingBundle()
+        {
+            LoginToMap("professor", "prof123");
+            var config = ConnectionManager.Instance.connectionConfig;
+            config.assetbundlesURL = Server.BaseUrl + "/none/";
+            Assert.True(Soon(() => Object.FindObjectsOfType<MapBtn>().Length == 33));
+            Do("click Episode32");
+            Assert.True(Soon(() => Tablet.instance.IsRadarOpen()));
+            Do("click Challenge3Button");
+            Assert.True(Wait("FeedbackText: Falha ao carregar episódio"));
+            Assert.True(Soon(() => Commands.Run("click FeedbackOK") == ""));
+            Assert.True(Soon(() => Scene == "Map" && Object.FindObjectsOfType<MapBtn>().Length == 33));
+            config.assetbundlesURL = Server.BaseUrl + "/bundles/";
+            Do("click Tutorial");
+            Assert.True(Soon(() => Tablet.instance.IsRadarOpen()));
+            Do("click PlayButton");
+            Assert.True(Soon(() => Scene == "T4_Intro"));
+        }
+
+        [Fact]
+        public void J11_TecOnMap()
+        {
+            StudentMap();
+            Assert.Equal(0, Group("TEC1").alpha);
+            Assert.True(Soon(() => Group("TEC1").alpha == 1 && Group("TEC1").interactable));
+            var balloon = Commands.Find("TEC1").transform.Find("Balloon");
+            float y = balloon.localPosition.y;
+            Host.Run(0.3f);
+            Assert.NotEqual(y, balloon.localPosition.y);
+            Assert.Equal(0, Group("TEC3").alpha);
+            Assert.StartsWith("ignored", Commands.Run("click TEC3"));
+            Do("click TEC2");
+            Assert.True(Soon(() => Group("TecInfo").alpha == 1));
+            Assert.Equal(("TEC 2", "Texto da TEC 2.", "balloon1", "base1"), (Text("TecName"), Text("TecText"), Sprite("TecBalloon"), Sprite("TecBase")));
+            Do("click ConfirmButton");
+            Host.Run(1);
+            Assert.False(Tablet.instance.IsOpen);
+        }
+
+        static string Sprite(string name) => Commands.Find(name).GetComponent<Image>().sprite.name;
     }
 }
