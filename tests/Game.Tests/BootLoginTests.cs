@@ -10,6 +10,7 @@ using Teldavia.Network;
 using Teldavia.Persistence;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -26,7 +27,7 @@ namespace Game.Tests
             var c = ConnectionManager.Instance.connectionConfig;
             c.serverURL = Server.BaseUrl;
             c.assetbundlesURL = Server.BaseUrl + "/bundles/";
-            if (wait) Assert.True(Soon(() => Group("LoginPanel").alpha == 1), Commands.Show());
+            if (wait) Assert.True(Soon(() => Opaque("LoginPanel")), Commands.Show());
         }
         protected void Restart(bool wait = true)
         {
@@ -49,12 +50,14 @@ namespace Game.Tests
             Assert.True(Soon(() => Scene == "Map"), Commands.Show());
         }
         protected static CanvasGroup Group(string name) => Commands.Find(name).GetComponent<CanvasGroup>();
+        protected static bool Opaque(string name) => Commands.Find(name) is GameObject g && g.GetComponent<CanvasGroup>().alpha == 1;
         protected static void Do(string command) => Assert.Equal("", Commands.Run(command));
         protected static string Text(string name)
         {
             var go = Commands.Find(name);
             return go.GetComponent<TMP_Text>()?.text ?? go.GetComponent<Text>().text;
         }
+        protected static string Sprite(string name) => Commands.Find(name).GetComponent<Image>().sprite.name;
         protected static bool Shows(string text) => Commands.Show().Contains(text);
         protected static bool Soon(System.Func<bool> condition) => Until(condition, 60);
         protected static bool Wait(string text) => Soon(() => Shows(text));
@@ -83,7 +86,7 @@ namespace Game.Tests
             {
                 loading |= Shows("FeedbackText: Carregando...");
                 progress |= Text("ProgressText").StartsWith("Atualizando essentials (V5711da51)");
-                return Group("LoginPanel").alpha == 1;
+                return Opaque("LoginPanel");
             }));
             Assert.True(loading && progress);
             Assert.False(Shows("Carregando"));
@@ -92,14 +95,14 @@ namespace Game.Tests
             Assert.True(Group("LoginPanel").interactable);
             Assert.Contains("input UserField: aluno\n", Commands.Show());
             Assert.Contains("toggle RememberToggle: on", Commands.Show());
-            Assert.Equal("aventureiro_selected", Commands.Find("AventureiroButton").GetComponent<Image>().sprite.name);
+            Assert.Equal("aventureiro_selected", Sprite("AventureiroButton"));
             Assert.Equal(("TRACK_LOGIN", true), (Source("_bgmAS").clip.name, Source("_bgmAS").isPlaying));
 
             // Next start, server down: the network message, then the saved bundle.
             Server.Stop();
             Restart(false);
             Assert.True(Wait("FeedbackText: Cannot connect"));
-            Assert.True(Soon(() => Group("LoginPanel").alpha == 1));
+            Assert.True(Soon(() => Opaque("LoginPanel")));
         }
 
         [Fact]
@@ -109,16 +112,16 @@ namespace Game.Tests
             Boot(false);
             Assert.True(Wait("Pacote Básico de dados extras não encontrado"));
             Do("click FeedbackOK");
-            Assert.True(Until(() => Group("BundleSettings").alpha == 1 && Shows("BundlesTotal: 0 B")), Commands.Show());
+            Assert.True(Soon(() => Opaque("BundleSettings") && Shows("BundlesTotal: 0 B")));
             Assert.Contains("BundleName: Básico\ntext  BundleState: Não encontrado", Commands.Show());
             Server.Start();
             Do("click UpdateButton");
             Assert.False(Group("BundleSettings").interactable);
-            Assert.True(Soon(() => Group("LoginPanel").alpha == 1));
+            Assert.True(Soon(() => Opaque("LoginPanel")));
             Assert.True(Group("BundleSettings").interactable);
             Assert.Equal("33 B", Text("BundlesTotal"));
         }
-    
+
         [Fact]
         public void J02_BundleSettings()
         {
@@ -154,7 +157,7 @@ namespace Game.Tests
             Assert.True(Shows("FeedbackText: Pacote Básico"));
             Assert.Equal("UI_TABLET_INVALID", LastUiSound);
             Do("click FeedbackOK");
-            Assert.True(Soon(() => Group("BundleSettings").alpha == 1));
+            Assert.True(Soon(() => Opaque("BundleSettings")));
         }
 
         [Fact]
@@ -228,21 +231,32 @@ namespace Game.Tests
             Assert.Equal("UI_LOGIN_ACCEPTED", LastUiSound);
             Assert.True(Soon(() => Scene == "T4_Intro"));
             Assert.True(UserProfile.Instance.IsGuest);
+
+            // J07: the intro requests E0 at once, behind "Carregando...".
+            bool loading = false;
+            Assert.True(Soon(() => (loading |= Shows("FeedbackText: Carregando...")) && Scene == "T4E0" && !Shows("Carregando")));
+            Assert.True(File.Exists(Path.Combine(DataDir, "bundles", "g4e0")));
+            Do("click SliderButton");
+            Host.Run(0.5f);
+            Do("click ExitButton");
+            Assert.True(Soon(() => Object.FindObjectsOfType<Teldavia.Map.MapBtn>().Length == 33));
+            var screens = Object.FindObjectsOfType<Teldavia.Map.MapBtn>().Skip(1).Select(b => b.transform.Find("Screen").gameObject.activeSelf);
+            Assert.Equal(Enumerable.Range(1, 32).Select(i => i == 1), screens);
+            Do("click Episode2");
+            Assert.Equal("UI_TABLET_INVALID", LastUiSound);
         }
 
         [Fact]
-        public void J07_Intro()
+        public void J07_IntroSkip()
         {
             Boot();
             Do("click GuestToggle");
             Do("click LoginButton");
             Assert.True(Soon(() => Scene == "T4_Intro"));
-            bool loading = false;
-            Assert.True(Soon(() => (loading |= Shows("FeedbackText: Carregando...")) && Scene == "T4E0" && !Shows("Carregando")));
-            Assert.True(File.Exists(Path.Combine(DataDir, "bundles", "g4e0")));
+            Do("click SkipIntro");
+            Assert.False(Object.FindObjectOfType<EventSystem>().enabled);
+            Assert.True(Soon(() => Scene == "T4E0" && !Shows("Carregando") && Object.FindObjectOfType<CameraFade>().canvasGroup.alpha == 0 && EventSystem.current != null));
         }
-
-        static string Sprite(string name) => Commands.Find(name).GetComponent<Image>().sprite.name;
 
         static TMP_Text Row(int i, string label) => Object.FindObjectsOfType<BundleSettingsRow>()[i].transform.Find(label).GetComponent<TMP_Text>();
     }

@@ -94,11 +94,11 @@ namespace Game.Tests
             Do("click Challenge2Button");
             Assert.True(Soon(() => Scene == "T4E1" && !Shows("Carregando")));
             Assert.True(EpisodeManager.instance.JustOneChallenge());
-            Assert.Equal(new Vector3(8, 0, -3), PlayerController.instance.transform.position);
+            Assert.Equal((new Vector3(8, 0, -3), 1), (PlayerController.instance.transform.position, NextStageHintController.Instance.currentIndex));
         }
 
         [Fact]
-        public void J10_Radar_TeacherAndMissingBundle()
+        public void J08_MissingBundle_TeacherOpensAny()
         {
             LoginToMap("professor", "prof123");
             var config = ConnectionManager.Instance.connectionConfig;
@@ -108,8 +108,9 @@ namespace Game.Tests
             Assert.True(Soon(() => Tablet.instance.IsRadarOpen()));
             Do("click Challenge3Button");
             Assert.True(Wait("FeedbackText: Falha ao carregar episódio"));
+            var old = MapController.instance;
             Assert.True(Soon(() => Commands.Run("click FeedbackOK") == ""));
-            Assert.True(Soon(() => Scene == "Map" && Object.FindObjectsOfType<MapBtn>().Length == 33));
+            Assert.True(Soon(() => old == null && Object.FindObjectsOfType<MapBtn>().Length == 33));
             config.assetbundlesURL = Server.BaseUrl + "/bundles/";
             Do("click Tutorial");
             Assert.True(Soon(() => Tablet.instance.IsRadarOpen()));
@@ -122,7 +123,7 @@ namespace Game.Tests
         {
             StudentMap();
             Assert.Equal(0, Group("TEC1").alpha);
-            Assert.True(Soon(() => Group("TEC1").alpha == 1 && Group("TEC1").interactable));
+            Assert.True(Soon(() => Opaque("TEC1") && Group("TEC1").interactable));
             var balloon = Commands.Find("TEC1").transform.Find("Balloon");
             float y = balloon.localPosition.y;
             Host.Run(0.3f);
@@ -130,13 +131,11 @@ namespace Game.Tests
             Assert.Equal(0, Group("TEC3").alpha);
             Assert.StartsWith("ignored", Commands.Run("click TEC3"));
             Do("click TEC2");
-            Assert.True(Soon(() => Group("TecInfo").alpha == 1));
+            Assert.True(Soon(() => Opaque("TecInfo")));
             Assert.Equal(("TEC 2", "Texto da TEC 2.", "balloon1", "base1"), (Text("TecName"), Text("TecText"), Sprite("TecBalloon"), Sprite("TecBase")));
             Do("click ConfirmButton");
             Host.Run(1);
             Assert.False(Tablet.instance.IsOpen);
         }
-
-        static string Sprite(string name) => Commands.Find(name).GetComponent<Image>().sprite.name;
     }
 }
