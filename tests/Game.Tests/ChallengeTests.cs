@@ -26,6 +26,7 @@ namespace Game.Tests
             var cfg = ConnectionManager.Instance.connectionConfig;
             cfg.serverURL = Server.BaseUrl;
             cfg.assetbundlesURL = Server.BaseUrl + "/bundles/";
+            Assert.True(Until(() => Teldavia.Assetbundle.AssetbundlesManager.Instance.HasEssentialsLoaded() && !FeedbackUI.Instance.IsOpen()));
             PersistenceManager.Instance.SetString("HERO_PATH", LoginScene.HeroAventureiroPath);
             if (online)
             {
@@ -98,11 +99,11 @@ namespace Game.Tests
             Assert.True(Until(() => FeedbackUI.Instance.IsOpen()));
             Assert.Equal("Sincronizando dados...", Text("FeedbackText"));
             Assert.Equal(new[] { 0, 0, 0, 2 }, Stars("1"));
+            Assert.True(Until(() => Bgm == "VIGNETTE_VICTORY", 3));
             Assert.True(Until(() => !FeedbackUI.Instance.IsOpen()));
             var map = JObject.Parse(new HttpClient().GetStringAsync(Info.api + "/concepts?token=" + Info.token).Result);
             Assert.Equal(2, (int)map["episodes"]["1"]["challenges"].First(c => (int)c["id"] == 4)["concept"]);
             Host.Run(1);
-            Assert.Equal("VIGNETTE_VICTORY", Bgm);
             var stars = PlayerController.instance.GetComponentInChildren<starFxController>();
             Assert.Equal(new[] { "FullStar", "FullStar", "EmptyStar" }, stars.starRenderer.Select(r => r.material.name));
             Assert.True(Until(() => Tablet.instance.IsAftermathOpen() && Text("AftermathTotal") == "2", 10));

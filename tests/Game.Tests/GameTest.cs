@@ -1,5 +1,6 @@
 // Shared set-up for the tests: a fresh engine stand-in, data folder and (when asked) server stand-in.
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using StubServer;
@@ -36,10 +37,18 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Steps frames until the condition holds, giving real HTTP answers wall time to arrive.</summary>
+        /// <summary>Steps frames until the condition holds; gives up only once maxSeconds have passed both
+        /// in game time and in wall time, so real HTTP answers have time to arrive.</summary>
         protected static bool Until(Func<bool> condition, float maxSeconds = 15)
         {
-            return Host.RunUntil(() => { Thread.Sleep(1); return condition(); }, maxSeconds);
+            var wall = Stopwatch.StartNew();
+            for (float t = 0; !condition(); t += 1 / 30f)
+            {
+                if (t >= maxSeconds && wall.Elapsed.TotalSeconds >= maxSeconds) return false;
+                Host.Step();
+                Thread.Sleep(1);
+            }
+            return true;
         }
 
         public void Dispose()
