@@ -13,6 +13,7 @@ namespace Game.Tests
         [Fact]
         public void J32_WanderingAI()
         {
+            Random.InitState(7);
             WanderingAI walker = null, flyer = null;
             Rig.Scenes(() =>
             {
