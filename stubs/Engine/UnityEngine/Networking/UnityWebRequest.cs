@@ -63,6 +63,7 @@ namespace UnityEngine.Networking
             if (op != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its method cannot be reused");
             op = new UnityWebRequestAsyncOperation(this);
             var msg = new HttpRequestMessage(new HttpMethod(method), url);
+            msg.Headers.ConnectionClose = true; // a fresh connection each request: no race with a server closing an idle one
             if (uploadHandler != null)
             {
                 msg.Content = new ByteArrayContent(uploadHandler.data ?? new byte[0]);
