@@ -17,9 +17,7 @@ namespace TMPro
     public class TMP_InputField : Selectable
     {
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
         [SerializeField] protected string m_Text = "";
         public bool isFocused { get; private set; }
 

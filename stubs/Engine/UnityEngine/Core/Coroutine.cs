@@ -49,28 +49,10 @@ namespace UnityEngine
         public override bool keepWaiting => f();
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float end = -1;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (end < 0) end = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < end) return true;
-                end = -1;
-                return false;
-            }
-        }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; protected internal set; }
         public float progress { get; protected internal set; }
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         protected internal void SetDone()
         {

@@ -30,7 +30,6 @@ namespace UnityEngine
     {
         static string pdp;
         public static string persistentDataPath { get => pdp ??= Path.Combine(Path.GetTempPath(), "UnityEngine.StandIn"); internal set => pdp = value; }
-        public static string dataPath => AppContext.BaseDirectory;
         public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
         public static void Quit() => Engine.quit = true;
@@ -51,8 +50,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => M.TryGetValue(key, out var v) && v is long l ? (int)l : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0) => M.TryGetValue(key, out var v) && v is double d ? (float)d : defaultValue;
         public static string GetString(string key, string defaultValue = "") => M.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => M.ContainsKey(key);
-        public static void DeleteKey(string key) { if (M.Remove(key)) Save(); }
         public static void DeleteAll() { M.Clear(); Save(); }
         public static void Save()
         {

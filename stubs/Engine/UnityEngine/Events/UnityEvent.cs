@@ -14,7 +14,6 @@ namespace UnityEngine.Events
         protected void Add(Delegate call) { if (call != null) calls.Add(call); }
         protected void Remove(Delegate call) => calls.RemoveAll(c => c.Equals(call));
         protected Delegate[] Calls => calls.ToArray();
-        public void RemoveAllListeners() => calls.Clear();
 
         // Listeners act as persistent ones: a clone's listeners call the same method on the remapped target.
         internal UnityEventBase CloneWithRemap(Func<object, object> remap)

@@ -10,9 +10,8 @@ namespace UnityEngine
     {
         readonly Task<int> task;
 
-        public Ping(string address) { ip = address; task = Send(); }
+        public Ping(string address) { task = Send(); }
 
-        public string ip { get; }
         public bool isDone => task.IsCompleted;
         public int time => isDone ? task.Result : -1;
         public void DestroyPing() { }

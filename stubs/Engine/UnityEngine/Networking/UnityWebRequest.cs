@@ -61,7 +61,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (op != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its method cannot be reused");
-            op = new UnityWebRequestAsyncOperation(this);
+            op = new UnityWebRequestAsyncOperation();
             var msg = new HttpRequestMessage(new HttpMethod(method), url);
             msg.Headers.ConnectionClose = true; // a fresh connection each request: no race with a server closing an idle one
             if (uploadHandler != null)
@@ -126,8 +126,6 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request) { webRequest = request; }
-        public UnityWebRequest webRequest { get; }
     }
 
     public class UploadHandler

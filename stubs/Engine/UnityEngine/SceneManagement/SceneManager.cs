@@ -21,28 +21,19 @@ namespace UnityEngine.SceneManagement
         public string path => d?.path;
         public int buildIndex => d?.buildIndex ?? -1;
         public bool isLoaded => d != null && d.isLoaded;
-        public bool IsValid() => d != null;
-        public GameObject[] GetRootGameObjects()
-        {
-            var s = d;
-            return Engine.gos.Where(g => s != null && !g.destroyed && g.sceneData == s && g.transform.parent == null).ToArray();
-        }
         public static bool operator ==(Scene a, Scene b) => a.d == b.d;
         public static bool operator !=(Scene a, Scene b) => a.d != b.d;
         public override bool Equals(object o) => o is Scene s && s.d == d;
         public override int GetHashCode() => d?.GetHashCode() ?? 0;
     }
 
-    public enum LoadSceneMode { Single, Additive }
-
     public static class SceneManager
     {
         internal static readonly List<SceneData> registry = new List<SceneData>();
         static readonly List<(SceneData s, AsyncOperation op)> pending = new List<(SceneData, AsyncOperation)>();
         public static event Action<Scene, Scene> activeSceneChanged;
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
-        internal static void Clear() { registry.Clear(); pending.Clear(); activeSceneChanged = null; sceneLoaded = null; }
+        internal static void Clear() { registry.Clear(); pending.Clear(); activeSceneChanged = null; }
 
         public static Scene GetActiveScene() => new Scene(Engine.active);
         public static void LoadScene(int sceneBuildIndex) => Queue(Find(sceneBuildIndex), null);
@@ -76,7 +67,6 @@ namespace UnityEngine.SceneManagement
         {
             foreach (var p in pending.ToList())
             {
-                if (p.op != null && !p.op.allowSceneActivation) { p.op.progress = 0.9f; continue; }
                 pending.Remove(p);
                 Load(p.s);
                 p.op?.SetDone();
@@ -96,7 +86,6 @@ namespace UnityEngine.SceneManagement
             finally { Engine.loading = null; }
             Time.timeSinceLevelLoad = 0;
             Raise(activeSceneChanged, new object[] { new Scene(old), new Scene(s) });
-            Raise(sceneLoaded, new object[] { new Scene(s), LoadSceneMode.Single });
         }
 
         static void Raise(Delegate d, object[] args)
