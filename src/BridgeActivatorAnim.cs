@@ -42,8 +42,8 @@ public class BridgeActivatorAnim : MonoBehaviour
         yield return new WaitForSeconds(startDelay);
         for (int c = bridgeTiles.Length - 1; c >= 0; c--)
         {
-            bridgeTiles[c].SetActive(false);
             Singleton<AudioManager>.Instance.PlaySFX(SFX.BRIDGE_TILE_ON, bridgeTiles[c].GetComponent<AudioSource>());
+            bridgeTiles[c].SetActive(false);
             yield return new WaitForSeconds(delayBetweenTiles);
         }
     }

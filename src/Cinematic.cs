@@ -34,14 +34,11 @@ public class TransformAction : ActionBase
 
         for (int i = 0; i < targets.Count; i++)
         {
-            // An empty targetGO stands for the object tagged Player. The found transform is
-            // written back into the config, so later runs of this same action reuse it without
-            // searching again.
+            // An empty targetGO stands for the object tagged Player, searched again on every run.
             if (targets[i].targetGO == null)
             {
-                targets[i].targetGO = GameObject.FindGameObjectWithTag("Player").transform;
                 // Warp places the agent on the destination at once instead of walking it there.
-                targets[i].targetGO.GetComponent<NavMeshAgent>().Warp(targets[i].destinyPosition.position);
+                GameObject.FindGameObjectWithTag("Player").GetComponent<NavMeshAgent>().Warp(targets[i].destinyPosition.position);
             }
             else
             {
@@ -119,6 +116,7 @@ public class Cinematic : ScriptableObject
         for (int i = 0; i < actions.Length; i++)
         {
             clone.actions[i] = actions[i].DeepClone();
+            clone.actions[i].mute = actions[i].mute;
         }
         return clone;
     }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using Teldavia.UI;
 using UnityEngine;
 
 namespace Teldavia
@@ -13,6 +15,16 @@ namespace Teldavia
         public override void Interact(Action endOfInteractionCallback)
         {
             _hideDialogCallback = endOfInteractionCallback;
+            StartCoroutine(ShowPhrases());
+        }
+
+        IEnumerator ShowPhrases()
+        {
+            foreach (string phrase in _phrases)
+            {
+                yield return Dialog.instance.Show(phrase, true, true, false);
+            }
+            DialogHideCallback();
         }
 
         private void DialogHideCallback()

@@ -95,7 +95,9 @@ namespace Game.Tests
                         missing.Add(t.Name + "." + f.Name);
             }
             Assert.Empty(missing);
-            Assert.Equal(2, Cine(A<ActivateAction>(), A<SoundAction>()).DeepClone().actions.Length);
+            var muted = A<ActivateAction>();
+            muted.mute = true;
+            Assert.Equal(new[] { true, false }, Cine(muted, A<SoundAction>()).DeepClone().actions.Select(x => x.mute));
         }
 
         [Fact]
@@ -186,6 +188,9 @@ namespace Game.Tests
             walk.npcSetMove = new List<NPCControllerAction.NPCMoveConfig> { new NPCControllerAction.NPCMoveConfig { npcMove = npc, points = { dest } } };
             Play(walk, 3);
             Assert.Equal(dest.position, npc.transform.position);
+            agent.Warp(Vector3.zero);
+            Play(tr.DeepClone());
+            Assert.Equal((dest.position, Vector3.one), (pc.transform.position, npc.transform.position));
 
             var part = A<ParticleSystemAction>();
             (part.particleSystem, part.delayBetweenParticles, part.play) = (ps.ToList(), 0.5f, true);

@@ -60,6 +60,7 @@ namespace Game.Tests
             Assert.Equal(new[] { true, true, false }, bridge.bridgeTiles.Select(t => t.activeSelf));
             Host.Run(0.3f);
             Assert.DoesNotContain(true, bridge.bridgeTiles.Select(t => t.activeSelf));
+            Assert.All(bridge.bridgeTiles, t => Assert.Equal(2, t.GetComponent<AudioSource>().oneShots.Count));
             Assert.Equal((false, false), (fx.isPlaying, fx.GetComponent<CFX_Demo_Translate>().enabled));
 
             Object.Destroy(tail.transform.GetChild(0).gameObject);

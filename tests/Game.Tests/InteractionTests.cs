@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Example;
 using Teldavia;
@@ -90,6 +91,27 @@ namespace Game.Tests
             Assert.Equal(1, count);
             ThrowExit();
             Assert.True(box.canInteract);
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
+        public void J15_NPCDialogShowsPhrases()
+        {
+            Episode();
+            NPCDialog npc = null;
+            Host.Build(() =>
+            {
+                npc = At<NPCDialog>("Villager", 4, -6);
+                (npc.canInteract, npc._phrases) = (true, new List<string> { "Olá!", "Boa sorte." });
+            });
+            Host.Step();
+            npc.OnPointerClick(null);
+            Host.Run(2);
+            Assert.Equal("Olá!", Text("DialogText"));
+            Commands.Run("click DialogClose");
+            Host.Run(1);
+            Assert.Equal("Boa sorte.", Text("DialogText"));
+            Assert.Equal(1, ((CanvasGroup)Teldavia.UI.Dialog.instance.Get("_canvasGroup")).alpha);
             Assert.Empty(Host.Errors);
         }
 

@@ -116,6 +116,7 @@ namespace Game.Tests
             Host.Step();
             Assert.Equal(new[] { "own" }, log);
             Assert.False(Commands.Find("Alternative1Toggle").GetComponent<Toggle>().interactable);
+            Assert.Equal(Color.gray, Commands.Find("Alternative1Text").GetComponent<TMP_Text>().color);
             Answer(3);
             Assert.Equal("Ordene", Text("QuestionTextAndImage"));
             Assert.NotNull(Commands.Find("QuestionImageAndText"));
@@ -131,9 +132,35 @@ namespace Game.Tests
             Assert.Equal(new[] { "own", "e1" }, log);
             Sort(2, 1, 3);
             Assert.Equal("Capital?", Text("QuestionText"));
+            typed.caseInsensitive = false;
+            Commands.Run("type AnswerField SAO PAULO");
+            Click("ConfirmButton");
+            Host.Step();
+            Assert.Equal(new[] { "own", "e1", "e1" }, log);
+            typed.caseInsensitive = true;
             Assert.Equal("", Commands.Run("type AnswerField   sao   paulo! "));
             Click("ConfirmButton");
             Assert.True(Until(() => Stars("1")[1] == 1));
+        }
+
+        [Fact]
+        public void Rounds_VictoryLeavesNextRoundsHelp()
+        {
+            var r = Setup(g =>
+            {
+                g.AddComponent<DroppableRound>();
+                g.AddComponent<MultiDroppableRound>();
+                var s = g.AddComponent<StateRound>();
+                (s.stateResolvers, s.counts) = (new StateResolverWrapper[0], new StateDictionary[0]);
+                g.AddComponent<DroppableRound>();
+            });
+            ch.StartChallenge();
+            var help = (GameObject)Flix.instance.Get("_yellowExclamation");
+            for (int i = 0; i < 3; i++)
+            {
+                r[i].ValidateRound();
+                Assert.True(help.activeSelf, r[i].GetType().Name);
+            }
         }
 
         [Fact]

@@ -42,9 +42,9 @@ namespace Teldavia.Challenge
                 }
             }
 
-            ExecuteVictoryActions();
-
             Flix.instance.UnSetRoundHelp();
+
+            ExecuteVictoryActions();
         }
 
         [Serializable]

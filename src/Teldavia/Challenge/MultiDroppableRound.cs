@@ -109,9 +109,9 @@ namespace Teldavia.Challenge
                 return;
             }
 
-            ExecuteVictoryActions();
-
             Flix.instance.UnSetRoundHelp();
+
+            ExecuteVictoryActions();
         }
 
         bool Validate(ValidationItem item, Carryable[] carryables)

@@ -50,8 +50,8 @@ namespace Teldavia.Challenge
                 return;
             }
 
-            ExecuteVictoryActions();
             Flix.instance.UnSetRoundHelp();
+            ExecuteVictoryActions();
         }
     }
 

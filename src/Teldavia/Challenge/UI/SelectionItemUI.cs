@@ -40,9 +40,9 @@ namespace Teldavia.Challenge.UI
 
         public void DisableMe()
         {
+            alternativeToogle.isOn = false;
             alternativeText.color = Color.gray;
             alternativeToogle.interactable = false;
-            alternativeToogle.isOn = false;
         }
     }
 

@@ -53,9 +53,7 @@ namespace Teldavia.Challenge.UI
                 question.skipPonctuation,
                 question.removeAccentuation);
 
-            // The comparison ignores case ordinally whatever caseInsensitive says, so "Paris" and
-            // "PARIS" match even when that flag is false.
-            return string.Equals(dbText, inputText, StringComparison.OrdinalIgnoreCase) || _textField.text.Equals("nutella");
+            return string.Equals(dbText, inputText, StringComparison.Ordinal) || _textField.text.Equals("nutella");
         }
 
         //called when text field is pressed
