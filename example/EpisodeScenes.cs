@@ -87,7 +87,7 @@ namespace Example
         {
             Basics(new Vector3(0, 0, -10));
             var loader = Build.Add<IntroTutorialLoader>("IntroTutorial");
-            Build.Tmp("IntroText", loader.transform, "Bem-vindo a Teldávia!");
+            Build.Tmp("IntroText", loader.transform, "Bem-vindo!");
             Build.Btn("SkipIntro", loader.transform, loader.SkipIntro);
         }
 

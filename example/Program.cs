@@ -26,7 +26,7 @@ namespace Example
 
         public static void Main(string[] args)
         {
-            var data = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("TELDAVIA_DATA") ?? "userdata";
+            var data = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("GAME_DATA") ?? "userdata";
             Host.DataPath = Path.GetFullPath(data);
             Register();
             SceneManager.LoadScene(0);

@@ -13,7 +13,7 @@ namespace Game.Tests
 {
     public abstract class GameTest : IDisposable
     {
-        protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "teldavia-test-" + Guid.NewGuid().ToString("N"));
+        protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         GameServer _server;
 
         protected GameTest()

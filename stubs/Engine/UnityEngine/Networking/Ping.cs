@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Ping (Unity engine): a real ICMP echo, always sent to the host named by
-// TELDAVIA_PING_HOST (127.0.0.1 when unset), never to the address written in the game's code.
+// GAME_PING_HOST (127.0.0.1 when unset), never to the address written in the game's code.
 using System;
 using System.Diagnostics;
 using System.Threading.Tasks;
@@ -18,7 +18,7 @@ namespace UnityEngine
 
         static async Task<int> Send()
         {
-            string host = Environment.GetEnvironmentVariable("TELDAVIA_PING_HOST");
+            string host = Environment.GetEnvironmentVariable("GAME_PING_HOST");
             try
             {
                 using (var p = new System.Net.NetworkInformation.Ping())
