@@ -53,6 +53,7 @@ public class AudioArea : TeldaviaBehaviour
     }
     public void Play()
     {
+        if(audioPlayCo != null)StopCoroutine(audioPlayCo);
         audioPlayCo = StartCoroutine(RandomPlay());
     }
 

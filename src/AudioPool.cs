@@ -59,6 +59,6 @@ public class AudioPool : MonoBehaviour {
 
 	public AudioClip GetSFX(SFX sfx)
     {
-        return SfxCollection.FirstOrDefault(s => s.sfx == sfx).GetAudioClip();
+        return SfxCollection.FirstOrDefault(s => s.sfx == sfx)?.GetAudioClip();
     }
 }

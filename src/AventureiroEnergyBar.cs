@@ -40,6 +40,7 @@ public class AventureiroEnergyBar : TeldaviaBehaviour {
         Zorg.StopAggro -= Zorg_OnStopAggro;
 
         PlayerController.instance.OnEnergyChanged.RemoveListener(UpdateEnergyBar);
+        SceneLoader.Instance.BeforeLoadScene -= OnBeforeSceneLoad;
     }
 
     private void Zorg_OnStarAggro(Zorg obj) {

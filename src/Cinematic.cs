@@ -115,6 +115,7 @@ public class Cinematic : ScriptableObject
         clone.actions = new ActionBase[actions.Length];
         for (int i = 0; i < actions.Length; i++)
         {
+            if (actions[i] == null) continue;
             clone.actions[i] = actions[i].DeepClone();
             clone.actions[i].mute = actions[i].mute;
         }

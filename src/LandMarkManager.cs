@@ -47,6 +47,8 @@ public class LandMarkManager : TeldaviaBehaviour {
         if (isApplicationQuitting || _isLoadingNewScene) return;
 
         PlayerController.instance.OnReachDestination.RemoveListener(RemoveMarks);
+        PlayerController.instance.OnStartMove.RemoveListener(SetMoveMark);
+        SceneLoader.Instance.BeforeLoadScene -= OnBeforeSceneLoad;
     }
 
     void SetMoveMark(Vector3 newPosition)

@@ -21,6 +21,7 @@ public class NPCMovement : MonoBehaviour
     public float startDelay;
     public Cinematic onEndOfPathCinematic;
     private bool _hasMovingAnim;
+    private Coroutine _updateMoveCo;
 
     void Awake()
     {
@@ -70,8 +71,8 @@ public class NPCMovement : MonoBehaviour
         yield return new WaitForSeconds(startDelay);
         destPoint = 0;
         GotoNextPoint();
-        StopCoroutine(UpdateMove());
-        StartCoroutine(UpdateMove());
+        if (_updateMoveCo != null) StopCoroutine(_updateMoveCo);
+        _updateMoveCo = StartCoroutine(UpdateMove());
     }
 
     public void StartMovement()
@@ -116,6 +117,8 @@ public class NPCMovement : MonoBehaviour
                         // object stops the cutscene too.
                         onEndOfPathCinematic.Execute(this);
                     }
+                    SetAnimations();
+                    yield break;
                 }
                 else
                 {

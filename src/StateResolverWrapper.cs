@@ -9,9 +9,9 @@ public class StateResolverWrapper : MonoBehaviour, IStateResolver
     private void GetResolver()
     {
         _resolver = GetComponent<Teldavia.StateMachineInteractable>();
-        if (_resolver == null)
+        if ((UnityEngine.Object)_resolver == null)
             _resolver = GetComponent<LeverState>();
-        if (_resolver == null)
+        if ((UnityEngine.Object)_resolver == null)
             throw new Exception("No IStateResolver found");
     }
 

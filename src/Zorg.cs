@@ -178,7 +178,10 @@ public class Zorg : InteractableBase
 
         currentHealth--;
         if (currentHealth == 0)
+        {
+            PauseFSM();
             StartCoroutine(Die());
+        }
         else
             StartCoroutine(Hit());
 

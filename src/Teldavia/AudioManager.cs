@@ -250,6 +250,7 @@ namespace Teldavia
                 trackSustainCo = StartCoroutine(TrackToSustain(t));
             }
 
+            _sfxSustainAS.DOKill();
             _sfxSustainAS.clip = _audioPool.GetSFX(sfx);
             _sfxSustainAS.volume = 0;
             _sfxSustainAS.Play();
@@ -261,6 +262,7 @@ namespace Teldavia
         /// </summary>
         public void PlaySFXSustain(SFX sfx, AudioSource audioSource, float maxVol = 1)
         {
+            audioSource.DOKill();
             audioSource.clip = _audioPool.GetSFX(sfx);
             audioSource.volume = 0;
             audioSource.Play();
@@ -300,14 +302,14 @@ namespace Teldavia
         {
             // Clamped at 0 so that an extra stop event cannot make the counter negative. Example:
             // with two Zorgs in aggro, the first stop leaves 1 and changes nothing; the second
-            // reaches 0, and the game track starts 2 s later.
+            // reaches 0, and the game track starts 2 s later unless a new aggro has begun.
             _zorgsAggro--;
 
             if (_zorgsAggro <= 0)
             {
                 _zorgsAggro = 0;
 
-                Invoke(2f, PlayBGM, SFX.TRACK_GAME);
+                Invoke(2f, () => { if (_zorgsAggro == 0) PlayBGM(SFX.TRACK_GAME); });
             }
         }
 

@@ -46,6 +46,8 @@ namespace Teldavia
             PlayerController.instance.OnCarryableDroped.AddListener(Player_OnCarryableDropedListener);
 
             SceneLoader.Instance.BeforeLoadScene += OnBeforeLoadNewScene;
+            if (_currentCarryable != null)
+                _currentCarryable.OnLiftedByPlayerEvent += ReleaseCarryable;
         }
 
         void OnBeforeLoadNewScene()
@@ -66,6 +68,7 @@ namespace Teldavia
 
             PlayerController.instance.OnCarryableLifted.RemoveListener(Player_OnCarryableLiftedListener);
             PlayerController.instance.OnCarryableDroped.RemoveListener(Player_OnCarryableDropedListener);
+            SceneLoader.Instance.BeforeLoadScene -= OnBeforeLoadNewScene;
 
             if (_currentCarryable != null)
             {

@@ -59,6 +59,7 @@ namespace Teldavia
 
             PlayerController.instance.OnCarryableLifted.RemoveListener(PlayerLiftedSomething);
             PlayerController.instance.OnCarryableDroped.RemoveListener(PlayerDroppedSomething);
+            SceneLoader.Instance.BeforeLoadScene -= OnBeforeLoadNewScene;
         }
 
         void PlayerLiftedSomething()

@@ -122,6 +122,7 @@ namespace Teldavia
             {
                 _hitEffectInstance = Instantiate(_hitEffectPrefab, position, Quaternion.identity, transform);
             }
+            _hitEffectInstance.transform.position = position;
 
             PlayHitEffect();
         }

@@ -33,6 +33,7 @@ namespace Teldavia
         WaitForSeconds _wait;
         WaitForSeconds _waitVerifyDestination;
         bool _walking;
+        Coroutine _wanderCo;
 
         bool m_hasIdleIndex;
 
@@ -49,12 +50,12 @@ namespace Teldavia
         private void OnEnable()
         {
             StopCoroutine(Wander());
-            StartCoroutine(Wander());
+            _wanderCo = StartCoroutine(Wander());
         }
 
         private void OnDisable()
         {
-            StopCoroutine(Wander());
+            StopCoroutine(_wanderCo);
         }
 
         System.Collections.IEnumerator Wander()

@@ -108,6 +108,10 @@ namespace Game.Tests
             Aggro("StopAggro");
             Host.Run(2.5f);
             Assert.Equal(Rig.Clip(SFX.TRACK_GAME), bgm.clip);
+            // A new aggro within 2 s of the last one's end keeps the combat track.
+            Aggro("StartAggro"); Host.Run(0.4f); Aggro("StopAggro"); Host.Run(1); Aggro("StartAggro");
+            Host.Run(1.5f);
+            Assert.Equal(Rig.Clip(SFX.TRACK_COMBAT), bgm.clip);
 
             var ui_ = Rig.Src("_sfxUI");
             Rig.Am.PlayUISFX(SFX.UI_TABLET_INVALID);
@@ -129,9 +133,18 @@ namespace Game.Tests
             gate.transform.position = Vector3.one;
             Host.Run(0.6f);
             Assert.Equal((new Vector3(5, 0, 0), false), (sus.transform.position, sus.isPlaying));
+            // A sustain started while the last one still fades out keeps playing.
+            Rig.Am.PlaySFXSustain(SFX.ZORG_MOVE_SUSTAIN);
+            Rig.Am.StopSFXSustain();
+            Host.Run(0.2f);
+            Rig.Am.PlaySFXSustain(SFX.ZORG_MOVE_SUSTAIN);
+            Host.Run(0.6f);
+            Assert.Equal((1f, true), (sus.volume, sus.isPlaying));
 
             gate.GetComponent<SFX_PlayFromClip>().Gate_Opening();
             Assert.Equal(Rig.Clip(SFX.GATE_OPENING), gate.oneShots.Last());
+            ((System.Collections.Generic.List<SfxDefinition>)Rig.Am.GetComponent<AudioPool>().Get("SfxCollection")).RemoveAll(d => d.sfx == SFX.GRAB_INIT);
+            Assert.Null(Rig.Am.GetClip(SFX.GRAB_INIT));
             Rig.Am.StopAll();
             Assert.True(bgm.isPlaying);
             Host.Run(0.4f);

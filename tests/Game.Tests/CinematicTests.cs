@@ -97,7 +97,7 @@ namespace Game.Tests
             Assert.Empty(missing);
             var muted = A<ActivateAction>();
             muted.mute = true;
-            Assert.Equal(new[] { true, false }, Cine(muted, A<SoundAction>()).DeepClone().actions.Select(x => x.mute));
+            Assert.Equal(new bool?[] { true, null, false }, Cine(muted, null, A<SoundAction>()).DeepClone().actions.Select(x => x?.mute));
         }
 
         [Fact]

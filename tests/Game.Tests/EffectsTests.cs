@@ -89,6 +89,14 @@ namespace Game.Tests
             npc.StartMovement();
             Host.Run(2);
             Assert.Equal((true, Vector3.one, true), (title == null, npc.transform.position, bar.activeSelf));
+            var sound = ScriptableObject.CreateInstance<SoundAction>();
+            (sound.audioSource, sound.sfx) = (npc.gameObject.AddComponent<AudioSource>(), Rig.Clip(SFX.COLLECT));
+            npc.onEndOfPathCinematic.actions = new ActionBase[] { sound };
+            npc.StartMovement();
+            Host.Step();
+            npc.StartMovement();
+            Host.Run(2);
+            Assert.Single(sound.audioSource.oneShots);
             Assert.Empty(Host.Errors);
         }
     }

@@ -74,10 +74,10 @@ namespace Game.Tests
             Host.Step();
             Assert.Equal((V(20, 0, 1), V(20, 0, 1), 0), (fence.Polygon[0], filler.Polygon[0], filler.trees.Count));
 
-            chunk.Place(true);
-            Assert.Equal((Vector3.zero, Vector3.one), (chunk.ginder.localPosition, chunk.pole[0].localScale));
             chunk._randomize = true;
             chunk.Place(false);
+            Assert.Equal((Vector3.zero, Vector3.one), (chunk.ginder.localPosition, chunk.pole[0].localScale));
+            chunk.Place(true);
             Assert.InRange(chunk.ginder.localPosition.y, 0.45f, 0.65f);
             Assert.InRange(chunk.pole[0].localScale.x, 1, 1.2f);
             tree.Place(true);

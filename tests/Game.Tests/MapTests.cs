@@ -36,6 +36,7 @@ namespace Game.Tests
         public void J09_Map()
         {
             StudentMap();
+            Do("click ZoomButton");   // before the first zoom-in: the camera keeps its depth
             Assert.True(Soon(() => Label(1, "Stars") == "9/12" && Label(3, "Stars") == "2/12"));
             Assert.Equal(Enumerable.Range(1, 32).Select(i => i.ToString()), Enumerable.Range(1, 32).Select(i => Label(i, "Level")));
             Assert.Equal("Tutorial", Commands.Find("Tutorial").transform.Find("MapBtn/Level").GetComponent<TMP_Text>().text);

@@ -137,6 +137,10 @@ namespace Game.Tests
             Click("ConfirmButton");
             Host.Step();
             Assert.Equal(new[] { "own", "e1", "e1" }, log);
+            Commands.Run("type AnswerField nutella");
+            Click("ConfirmButton");
+            Host.Step();
+            Assert.Equal(new[] { "own", "e1", "e1", "e2" }, log);
             typed.caseInsensitive = true;
             Assert.Equal("", Commands.Run("type AnswerField   sao   paulo! "));
             Click("ConfirmButton");

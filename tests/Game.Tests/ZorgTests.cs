@@ -128,6 +128,14 @@ namespace Game.Tests
             Assert.Equal("TRACK_COMBAT", Music);
             Host.Run(2.5f);
             Assert.Equal("TRACK_GAME", Music);
+
+            // Killed by its first hit while chasing: it chases and attacks no more.
+            P.SetPosition(new Vector3(0, 0, -1));
+            Host.Run(1);
+            _zorg.Set("currentHealth", 1).SendMessage("OnParticleCollision", P.gameObject);
+            Source("_sfxAS").oneShots.Clear();
+            Host.Run(2);
+            Assert.DoesNotContain(Source("_sfxAS").oneShots, c => c.name.StartsWith("ZORG_ATTACK") || c.name.StartsWith("ZORG_CHASE"));
             Assert.Empty(Host.Errors);
         }
 

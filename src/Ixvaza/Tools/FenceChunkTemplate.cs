@@ -1,6 +1,6 @@
 /*
  * Describes one fence piece: its spacing radius, a tolerance, and the ginder and pole transforms
- * that Place may vary. When the serialized _randomize field is set, Place draws values from
+ * that Place may vary. When called with randomize set, Place draws values from
  * Teldavia.Helper.Vector3Random between each min and max vector and writes them straight to the
  * local transforms.
  */
@@ -41,8 +41,8 @@ namespace Ixvaza.Tools
         public float Tolerance { get { return _tolerance; } }
         public void Place(bool randomize)
         {
-            // Nothing is changed unless the _randomize field is set.
-            if(_randomize)
+            // Nothing is changed unless randomize is set.
+            if(randomize)
             {
                 var _ginderPosition = Teldavia.Helper.Vector3Random(minGinderLocalPosition, maxGinderLocalPosition);
                 var _ginderAngle = Teldavia.Helper.Vector3Random(minGinderLocalAngle, maxGinderLocalAngle);

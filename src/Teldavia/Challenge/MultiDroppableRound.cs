@@ -84,6 +84,7 @@ namespace Teldavia.Challenge
 
             PlayerController.instance.OnCarryableLifted.RemoveListener(Player_OnCarryableLiftedListener);
             PlayerController.instance.OnCarryableDroped.RemoveListener(Player_OnCarryableDropedListener);
+            Singleton<SceneLoader>.Instance.BeforeLoadScene -= OnBeforeLoadNewScene;
         }
 
 

@@ -40,6 +40,7 @@ namespace Teldavia.Map
             _zoomInOrthoSize = _zoomOutOrthoSize * _zoomInFactor;
             _zoomAvg = (_zoomInOrthoSize + _zoomOutOrthoSize)/2;
             _camera.orthographicSize = _zoomOutOrthoSize;
+            _lastZoomInCameraPosition = _camera.transform.position;
             _zoomLabel.text = "+";
         }
         #endregion

@@ -19,6 +19,12 @@ namespace DG.Tweening
 
         internal static T Add<T>(T t) where T : Tween { all.Add(t); return t; }
         internal static void Remove(Tween t) => all.Remove(t);
+        internal static int Kill(object target)
+        {
+            var killed = all.FindAll(t => t.active && t.target == target);
+            killed.ForEach(t => t.active = false);
+            return killed.Count;
+        }
 
         static void Update(float dt)
         {

@@ -10,6 +10,7 @@ namespace DG.Tweening
         static Tweener V(Object target, System.Func<Vector3> get, System.Action<Vector3> set, Vector3 end, float d) =>
             DOTween.Make(target, get, set, (a, p) => Vector3.LerpUnclamped(a, end, p), d);
 
+        public static int DOKill(this Component target) => DOTween.Kill(target);
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
             F(target, () => target.alpha, x => target.alpha = x, endValue, duration);
         public static Tweener DOFade(this AudioSource target, float endValue, float duration) =>

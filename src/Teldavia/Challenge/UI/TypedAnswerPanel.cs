@@ -53,7 +53,7 @@ namespace Teldavia.Challenge.UI
                 question.skipPonctuation,
                 question.removeAccentuation);
 
-            return string.Equals(dbText, inputText, StringComparison.Ordinal) || _textField.text.Equals("nutella");
+            return string.Equals(dbText, inputText, StringComparison.Ordinal) || (Application.isEditor && _textField.text.Equals("nutella"));
         }
 
         //called when text field is pressed

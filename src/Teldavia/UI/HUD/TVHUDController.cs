@@ -21,6 +21,7 @@ namespace Teldavia.UI.HUD
 
         Coroutine m_connectionTimeout, m_connectionPing;
         private bool m_pingOk;
+        private Ping m_ping;
 
         private void Start()
         {
@@ -94,6 +95,7 @@ namespace Teldavia.UI.HUD
             if (m_connectionPing != null)
             {
                 StopCoroutine(m_connectionPing);
+                m_ping.DestroyPing();
             }
             if (m_connectionTimeout != null)
             {
@@ -120,7 +122,7 @@ namespace Teldavia.UI.HUD
 
         IEnumerator ConnectionHealthPing()
         {
-            var ping = new Ping("8.8.8.8");
+            var ping = m_ping = new Ping("8.8.8.8");
 
             while (!ping.isDone)
             {

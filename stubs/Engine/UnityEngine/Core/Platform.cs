@@ -31,6 +31,7 @@ namespace UnityEngine
         static string pdp;
         public static string persistentDataPath { get => pdp ??= Path.Combine(Path.GetTempPath(), "UnityEngine.StandIn"); internal set => pdp = value; }
         public static bool isPlaying => true;
+        public static bool isEditor => false;
         public static int targetFrameRate { get; set; } = -1;
         public static void Quit() => Engine.quit = true;
     }
