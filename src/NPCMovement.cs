@@ -117,7 +117,7 @@ public class NPCMovement : MonoBehaviour
                         // object stops the cutscene too.
                         onEndOfPathCinematic.Execute(this);
                     }
-                    SetAnimations();
+                    if (_hasMovingAnim) anim.SetBool(AnimationsID.NPCIsMoving, false);
                     yield break;
                 }
                 else

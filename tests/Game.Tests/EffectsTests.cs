@@ -37,6 +37,7 @@ namespace Game.Tests
                 (screen = Build.Add<Animator>("Screen")).gameObject.AddComponent<ComputerScreenAnimator>().Set("anim", screen).Set("isOn", true);
                 Build.Add<ParticlePool>("Pool").Set("puffSmokeEffect", puff = Build.Add<ParticleSystem>("Puff"));
                 npc = Build.Go("NPC", null, typeof(UnityEngine.AI.NavMeshAgent), typeof(Animator)).AddComponent<NPCMovement>();
+                npc.GetComponent<Animator>().parameters = new[] { new AnimatorControllerParameter { name = "IsMoving", type = AnimatorControllerParameterType.Bool } };
                 (npc.points, npc.onEndOfPathCinematic) = (new[] { Build.Go("P1").transform, Build.Go("P2").transform }, ScriptableObject.CreateInstance<Cinematic>());
                 (npc.points[1].position, npc.onEndOfPathCinematic.actions) = (Vector3.one, new[] { ScriptableObject.CreateInstance<ActivateAction>() });
                 title = Build.Add<Title>("Title").Set("_textTitle", Build.Tmp("T", null, "Episódio 3"));
@@ -86,9 +87,10 @@ namespace Game.Tests
             var end = (ActivateAction)npc.onEndOfPathCinematic.actions[0];
             (end.targets, end.setActive) = (new System.Collections.Generic.List<GameObject> { bar }, true);
             bar.SetActive(false);
+            npc.GetComponent<UnityEngine.AI.NavMeshAgent>().speed = 4;
             npc.StartMovement();
             Host.Run(2);
-            Assert.Equal((true, Vector3.one, true), (title == null, npc.transform.position, bar.activeSelf));
+            Assert.Equal((true, true, true, false), (title == null, Vector3.Distance(npc.transform.position, Vector3.one) < 0.2f, bar.activeSelf, npc.GetComponent<Animator>().GetBool(AnimationsID.NPCIsMoving)));
             var sound = ScriptableObject.CreateInstance<SoundAction>();
             (sound.audioSource, sound.sfx) = (npc.gameObject.AddComponent<AudioSource>(), Rig.Clip(SFX.COLLECT));
             npc.onEndOfPathCinematic.actions = new ActionBase[] { sound };
