@@ -14,7 +14,7 @@ public class AventureiroEnergyBar : TeldaviaBehaviour {
 
 
     private void OnEnable() {
-        Zorg.StartAggro += Zorg_OnStarAggro;
+        Zorg.StartAggro += Zorg_OnStartAggro;
         Zorg.StopAggro += Zorg_OnStopAggro;
 
         PlayerController.instance.OnEnergyChanged.AddListener(UpdateEnergyBar);
@@ -25,7 +25,7 @@ public class AventureiroEnergyBar : TeldaviaBehaviour {
     private void OnBeforeSceneLoad() {
         SceneLoader.Instance.BeforeLoadScene -= OnBeforeSceneLoad;
         _isLoadingNewScene = true;
-        Zorg.StartAggro -= Zorg_OnStarAggro;
+        Zorg.StartAggro -= Zorg_OnStartAggro;
         Zorg.StopAggro -= Zorg_OnStopAggro;
 
         PlayerController.instance.OnEnergyChanged.RemoveListener(UpdateEnergyBar);
@@ -36,14 +36,14 @@ public class AventureiroEnergyBar : TeldaviaBehaviour {
         if (isApplicationQuitting || _isLoadingNewScene)
             return;
 
-        Zorg.StartAggro -= Zorg_OnStarAggro;
+        Zorg.StartAggro -= Zorg_OnStartAggro;
         Zorg.StopAggro -= Zorg_OnStopAggro;
 
         PlayerController.instance.OnEnergyChanged.RemoveListener(UpdateEnergyBar);
         SceneLoader.Instance.BeforeLoadScene -= OnBeforeSceneLoad;
     }
 
-    private void Zorg_OnStarAggro(Zorg obj) {
+    private void Zorg_OnStartAggro(Zorg obj) {
         _zorgsAggro++;
 
         if (_canvas.alpha > 0)

@@ -31,15 +31,15 @@ public class BundleSettingsRow : MonoBehaviour {
         size = m_size;
     }
 
-    private string GetUserFriendlyName(string m_bundleName) {
-        if (m_bundleName.Equals("essentials"))
+    private string GetUserFriendlyName(string bundleName) {
+        if (bundleName.Equals("essentials"))
             return "Básico";
-        else if (m_bundleName.Contains("intro"))
+        else if (bundleName.Contains("intro"))
             return "Introdução";
-        else if (m_bundleName.Contains("e0"))
+        else if (bundleName.Contains("e0"))
             return "Tutorial";
         else
-            return "Episódio " + m_bundleName.Substring(3, m_bundleName.Length - 3);
+            return "Episódio " + bundleName.Substring(3, bundleName.Length - 3);
     }
 
     void UpdateBundleStats() {
@@ -51,7 +51,7 @@ public class BundleSettingsRow : MonoBehaviour {
         }
     }
 
-    private void FillNoExistBundle(string m_bundleName) {
+    private void FillNoExistBundle(string bundleName) {
         m_size = 0;
         m_bundleSizeLbl.text = "";
         m_bundleStateLbl.text = "Não encontrado";
@@ -67,11 +67,11 @@ public class BundleSettingsRow : MonoBehaviour {
         m_bundleSizeLbl.color = currentColor;
     }
 
-    private void FillExistBundle(string m_bundleName, string localPath) {
+    private void FillExistBundle(string bundleName, string localPath) {
         var localFileInfo = new FileInfo(localPath);
         m_size = localFileInfo.Length;
         m_bundleSizeLbl.text = Helper.GetBytesReadable(m_size);
-        var isUpdated = AssetbundlesManager.Instance.IsBundleUpdated(m_bundleName);
+        var isUpdated = AssetbundlesManager.Instance.IsBundleUpdated(bundleName);
         var currentColor = isUpdated ? m_updatedColor : m_notUpdatedColor;
         m_bundleStateLbl.text = isUpdated ? "Atualizado" : "Desatualizado";
 

@@ -76,11 +76,11 @@ public class NextStageHintController : Singleton<NextStageHintController>
         hint.SetPositions(positions.ToArray());
     }
 
-    private int FindNextChildIndex(Transform transform)
+    private int FindNextChildIndex(Transform stageHint)
     {
-        // The check uses the given transform while the search below uses
+        // The check uses the given stage hint while the search below uses
         // stageHintPosition[currentIndex]; the one caller passes that same object.
-        if (transform.childCount == 0)
+        if (stageHint.childCount == 0)
         {
             return -1;
         }

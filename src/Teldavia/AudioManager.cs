@@ -170,7 +170,7 @@ namespace Teldavia
             _dialogueASList = new List<AudioSource>();
             _sfxASList = new List<AudioSource>();
 
-            Zorg.StartAggro += Zorg_OnStarAggro;
+            Zorg.StartAggro += Zorg_OnStartAggro;
             Zorg.StopAggro += Zorg_OnStopAggro;
         }
 
@@ -179,7 +179,7 @@ namespace Teldavia
             if (isApplicationQuitting)
                 return;
 
-            Zorg.StartAggro -= Zorg_OnStarAggro;
+            Zorg.StartAggro -= Zorg_OnStartAggro;
             Zorg.StopAggro -= Zorg_OnStopAggro;
         }
         #endregion
@@ -317,7 +317,7 @@ namespace Teldavia
         /// callback com setup do bgm de combat
         /// </summary>
         /// <param name="obj"></param>
-        private void Zorg_OnStarAggro(Zorg obj)
+        private void Zorg_OnStartAggro(Zorg obj)
         {
             // Only the first aggro (counter at 0) switches tracks, so more Zorgs joining do not
             // restart the combat music.

@@ -88,10 +88,10 @@ namespace Teldavia
             flatten.y = 0;
             flatten.Normalize();
             //Position flix based on that normalized direction
-            Vector3 start_pos = _playerTransform.position - flatten * distanceFromPlayer;
+            Vector3 destination = _playerTransform.position - flatten * distanceFromPlayer;
 
             //Moves Flix there
-            agent.SetDestination(start_pos);
+            agent.SetDestination(destination);
         }
 
         public IEnumerator MoveTowardsPosition(Vector3 position)

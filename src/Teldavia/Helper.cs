@@ -198,7 +198,7 @@ namespace Teldavia
         public static IEnumerable<T> Shuffle<T>(this IEnumerable<T> list)
         {
             var r = new System.Random((int)System.DateTime.Now.Ticks);
-            return list.Select(x => new k<int, T>(r.Next(), x)).OrderBy(x => x.Number).Select(x => x.Item).ToList();
+            return list.Select(x => new NumberedItem<int, T>(r.Next(), x)).OrderBy(x => x.Number).Select(x => x.Item).ToList();
         }
 
         public static void PlayClip(this AudioClip clip)
@@ -243,12 +243,12 @@ namespace Teldavia
         }
     }
 
-    public class k<TNumber, TItem>
+    public class NumberedItem<TNumber, TItem>
     {
         public TNumber Number;
         public TItem Item;
 
-        public k(TNumber number, TItem item)
+        public NumberedItem(TNumber number, TItem item)
         {
             Number = number;
             Item = item;

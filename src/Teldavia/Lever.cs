@@ -46,7 +46,7 @@ namespace Teldavia
             return posRef1.position;
         }
 
-        public override void Interact(Action EndOfInteractionCallback)
+        public override void Interact(Action endOfInteractionCallback)
         {
             float delay = 0.7f;
             leverOn = !leverOn;
@@ -99,7 +99,7 @@ namespace Teldavia
                     if (OnLeverOffCinematic != null) OnLeverOffCinematic.Execute(this);
                 }
 
-                if (EndOfInteractionCallback != null) EndOfInteractionCallback();
+                if (endOfInteractionCallback != null) endOfInteractionCallback();
 
             });
         }
@@ -107,9 +107,9 @@ namespace Teldavia
         bool InvertAnimation()
         {
             Vector3 playerPosition = PlayerController.instance.transform.position;
-            float pos1 = Vector3.Distance(playerPosition, posRef1.position);
-            float pos2 = Vector3.Distance(playerPosition, posRef2.position);
-            return pos1 > pos2;
+            float distance1 = Vector3.Distance(playerPosition, posRef1.position);
+            float distance2 = Vector3.Distance(playerPosition, posRef2.position);
+            return distance1 > distance2;
         }
 
         public void SetOn()

@@ -122,9 +122,9 @@ namespace Teldavia
 
         private void FillLoginPanel()
         {
-            bool _rememberUserToggleHelper = PersistenceManager.Instance.GetBool("RememberUserLogin");
-            _rememberUser.isOn = _rememberUserToggleHelper;
-            if (_rememberUserToggleHelper) _userField.text = PersistenceManager.Instance.GetString("UserLogin");
+            bool rememberUser = PersistenceManager.Instance.GetBool("RememberUserLogin");
+            _rememberUser.isOn = rememberUser;
+            if (rememberUser) _userField.text = PersistenceManager.Instance.GetString("UserLogin");
         }
 
         private void EnableLoginPanel()

@@ -113,12 +113,12 @@ namespace Game.Tests
             Host.Run(1.5f);
             Assert.Equal(Rig.Clip(SFX.TRACK_COMBAT), bgm.clip);
 
-            var ui_ = Rig.Src("_sfxUI");
+            var uiSfx = Rig.Src("_sfxUI");
             Rig.Am.PlayUISFX(SFX.UI_TABLET_INVALID);
             Host.Run(0.5f);
             Rig.Am.PlayUISFX(SFX.GRAB_INIT);
             Host.Step();
-            Assert.False(ui_.isPlaying);
+            Assert.False(uiSfx.isPlaying);
 
             var sfx = Rig.Src("_sfxAS");
             var sus = Rig.Src("_sfxSustainAS");

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class DialogCameraTests : T2Episode
+    public class DialogCameraTests : EpisodeSceneTest
     {
         CinemachineVirtualCamera[] _cams;
         VirtualCameraController _vc;

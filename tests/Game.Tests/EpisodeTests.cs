@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
     // An episode scene as the game reaches it: the login scene's persistent managers, then T4E<n>.
-    public abstract class T2Episode : GameTest
+    public abstract class EpisodeSceneTest : GameTest
     {
         protected PlayerController P;
         protected Animator Anim => P.GetComponent<Animator>();
@@ -66,7 +66,7 @@ namespace Game.Tests
         protected static string Text(string name) => GameObject.Find(name).GetComponent<TMPro.TMP_Text>().text;
     }
 
-    public class EpisodeTests : T2Episode
+    public class EpisodeTests : EpisodeSceneTest
     {
         static PointerEventData Click(float x, float z) =>
             new PointerEventData(EventSystem.current) { pointerCurrentRaycast = new RaycastResult { worldPosition = new Vector3(x, 0, z) } };

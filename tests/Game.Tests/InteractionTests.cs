@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class InteractionTests : T2Episode
+    public class InteractionTests : EpisodeSceneTest
     {
         Carryable Crate(float x, float z, GameObject flag = null)
         {

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class ZorgTests : T2Episode
+    public class ZorgTests : EpisodeSceneTest
     {
         static GameObject CubePrefab() => Host.Prefab("EnergyCube", g =>
         {

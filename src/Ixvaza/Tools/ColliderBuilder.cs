@@ -38,8 +38,8 @@ namespace Ixvaza.Tools
         {
             var yOffset = Vector3.up * height / 2;
             var xOffset = thickness / 2 * Vector3.right * (int)colliderAlign;
-            var z = 0f;
-            var zz = 0f;
+            var zOffset = 0f;
+            var zFlood = 0f;
 
             // For a segment 4 long with flood 1: Forward gives a box centred at 2.5 and 5 long,
             // covering 0 to 5; Backward gives centre 1.5, covering -1 to 4; Both gives centre 2
@@ -47,16 +47,16 @@ namespace Ixvaza.Tools
             switch (floodDirection)
             {
                 case FloodDirection.Forward:
-                    z = flood;
-                    zz = flood;
+                    zOffset = flood;
+                    zFlood = flood;
                     break;
                 case FloodDirection.Backward:
-                    z = -flood;
-                    zz = flood;
+                    zOffset = -flood;
+                    zFlood = flood;
                     break;
                 case FloodDirection.Both:
-                    z = 0;
-                    zz = 2 * flood;
+                    zOffset = 0;
+                    zFlood = 2 * flood;
                     break;
             }
 
@@ -68,11 +68,11 @@ namespace Ixvaza.Tools
             // wall.
             for (int i = 0; i < Polygon.Count - 1; i++)
             {
-                DrawWall(yOffset, xOffset, z, zz, i, i + 1);
+                DrawWall(yOffset, xOffset, zOffset, zFlood, i, i + 1);
             }
             if (isClosed)
             {
-                DrawWall(yOffset, xOffset, z, zz, Polygon.Count - 1, 0);
+                DrawWall(yOffset, xOffset, zOffset, zFlood, Polygon.Count - 1, 0);
             }
 
             Gizmos.matrix = oldMatrix;

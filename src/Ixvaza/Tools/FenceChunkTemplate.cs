@@ -44,24 +44,20 @@ namespace Ixvaza.Tools
             // Nothing is changed unless randomize is set.
             if(randomize)
             {
-                var _ginderPosition = Teldavia.Helper.Vector3Random(minGinderLocalPosition, maxGinderLocalPosition);
-                var _ginderAngle = Teldavia.Helper.Vector3Random(minGinderLocalAngle, maxGinderLocalAngle);
+                var ginderPosition = Teldavia.Helper.Vector3Random(minGinderLocalPosition, maxGinderLocalPosition);
+                var ginderAngle = Teldavia.Helper.Vector3Random(minGinderLocalAngle, maxGinderLocalAngle);
 
-                Vector3 _poleAngle;
-                Vector3 _poleScale;
                 // Vector3Random is called separately for each pole, giving every pole its own
                 // angle and scale.
                 for (int i = 0; i < pole.Length; i++)
                 {
-                     _poleAngle = Teldavia.Helper.Vector3Random(minPoleLocalAngle, maxPoleLocalAngle);
-                     _poleScale = Teldavia.Helper.Vector3Random(minPoleLocalScale, maxPoleLocalScale);
-                     pole[i].localEulerAngles = _poleAngle;
-                     pole[i].localScale = _poleScale;
+                     pole[i].localEulerAngles = Teldavia.Helper.Vector3Random(minPoleLocalAngle, maxPoleLocalAngle);
+                     pole[i].localScale = Teldavia.Helper.Vector3Random(minPoleLocalScale, maxPoleLocalScale);
                 }
 
                 // The ginder values are drawn before the pole loop but only applied here.
-                ginder.localPosition = _ginderPosition;
-                ginder.localEulerAngles = _ginderAngle;
+                ginder.localPosition = ginderPosition;
+                ginder.localEulerAngles = ginderAngle;
             }
         }
     }

@@ -22,7 +22,7 @@ namespace Teldavia.Assetbundle
         [SerializeField] RectTransform _flix;
 
         AssetBundle _lastLoadedBundle = null;
-        AssetBundle _episodedBundle = null;
+        AssetBundle _episodeBundle = null;
         AssetBundle _essentialBundle = null;
 
         public delegate void AssetbundleDownloaded(AssetBundle bundle);
@@ -157,9 +157,9 @@ namespace Teldavia.Assetbundle
             }
         }
 
-        public string GetBundleName(TeldaviaScene bundle)
+        public string GetBundleName(TeldaviaScene scene)
         {
-            return (Helper.GameID().ToString().Replace("Teldavia", "g") + bundle.ToString()).ToLower();
+            return (Helper.GameID().ToString().Replace("Teldavia", "g") + scene.ToString()).ToLower();
         }
 
         string GetBundleURL(string assetBundleName)
@@ -274,30 +274,30 @@ namespace Teldavia.Assetbundle
             
             string bundleName = GetBundleName(bundleScene);
 
-            if (_episodedBundle != null)
+            if (_episodeBundle != null)
             {
-                if (_episodedBundle.name.Equals(bundleName))
+                if (_episodeBundle.name.Equals(bundleName))
                 {
                     if (callback != null)
                     {
-                        callback(_episodedBundle);
+                        callback(_episodeBundle);
                     }
                     yield break;
                 }
-                print("tirando bundle da memoria: " + _episodedBundle.name + "    M:" + System.GC.GetTotalMemory(true).ToString());
-                _episodedBundle.Unload(true);
-                _episodedBundle = null;
+                print("tirando bundle da memoria: " + _episodeBundle.name + "    M:" + System.GC.GetTotalMemory(true).ToString());
+                _episodeBundle.Unload(true);
+                _episodeBundle = null;
                 System.GC.Collect();
                 System.GC.WaitForPendingFinalizers();
                 print("Apos  M:" + System.GC.GetTotalMemory(true).ToString());
             }
 
             yield return StartCoroutine(LoadFromFileOrDownload(bundleName));
-            _episodedBundle = _lastLoadedBundle;
+            _episodeBundle = _lastLoadedBundle;
             _lastLoadedBundle = null;
             if (callback != null)
             {
-                callback(_episodedBundle);
+                callback(_episodeBundle);
             }
 
 

@@ -51,9 +51,9 @@ namespace Teldavia.Map
         /// is enum value 3 plus the level, so level 2 gives 5. Guests are blocked above level 1
         /// whatever the profile says.
         /// </summary>
-        public void SetLevel(int i)
+        public void SetLevel(int level)
         {
-            _myLevel = i;
+            _myLevel = level;
             _teldaviaScene = (TeldaviaScene)(3 + _myLevel);
             _episodeStrIndex = _myLevel.ToString();
             _myLiberationType = Singleton<UserProfile>.Instance.conceptMap.episodes[_episodeStrIndex].releaseType;

@@ -135,25 +135,25 @@ namespace Teldavia.Map
 
         public Vector3 ClampToCanvasBound(Vector3 pos)
         {
-            var bounds = new Vector3();
+            var clampedPos = new Vector3();
 
-            var camHalfHeight = _camera.orthographicSize * 2;
-            var camHalfWidth = _camera.aspect * camHalfHeight;
+            var camHeight = _camera.orthographicSize * 2;
+            var camWidth = _camera.aspect * camHeight;
 
             var boundLimitWidth = _myBoxCollider.bounds.size.x;
             var boundLimitHeight = _myBoxCollider.bounds.size.y;
 
-            var boundsWidth = (boundLimitWidth - camHalfWidth) / 2; //right bound..
-            var minXBound = -boundsWidth;
+            var maxXBound = (boundLimitWidth - camWidth) / 2; //right bound..
+            var minXBound = -maxXBound;
 
-            var boundsHeight = (boundLimitHeight - camHalfHeight) / 2; //y bound..
-            var minYBound = -boundsHeight;
+            var maxYBound = (boundLimitHeight - camHeight) / 2; //y bound..
+            var minYBound = -maxYBound;
 
-            bounds.x = Mathf.Clamp(pos.x, minXBound, boundsWidth); //limit the x position according to the camera width and btn bound
-            bounds.y = Mathf.Clamp(pos.y, minYBound, boundsHeight);//limit the y position according to the camera height and the bottom bound
-            bounds.z = pos.z;
+            clampedPos.x = Mathf.Clamp(pos.x, minXBound, maxXBound); //limit the x position according to the camera width and btn bound
+            clampedPos.y = Mathf.Clamp(pos.y, minYBound, maxYBound);//limit the y position according to the camera height and the bottom bound
+            clampedPos.z = pos.z;
 
-            return bounds;
+            return clampedPos;
         }
         #endregion
         

@@ -64,24 +64,24 @@ namespace Teldavia.UI {
             return _canvasGroup.alpha == 1;
         }
 
-        public void OpenChallenge(int c) {
-            if(c > 0 && UserProfile.Instance.loginInfo.role == "Professor")
+        public void OpenChallenge(int challengeIndex) {
+            if(challengeIndex > 0 && UserProfile.Instance.loginInfo.role == "Professor")
             {
                 MapController.instance.CloseTablet();
                 CameraFade.Instance.FadeIn(() => {
-                    SceneLoader.Instance.LoadScene(_level, c);
+                    SceneLoader.Instance.LoadScene(_level, challengeIndex);
                 },1);
 
                 return;
             }
         
 
-             if (c > 0) {
+             if (challengeIndex > 0) {
                 if(_challenge.All(ch => ch.hasStars))
                 {
                     MapController.instance.CloseTablet();
                     CameraFade.Instance.FadeIn(() => {
-                        SceneLoader.Instance.LoadScene(_level, c);
+                        SceneLoader.Instance.LoadScene(_level, challengeIndex);
                     },1);
                     return;
                     

@@ -30,9 +30,9 @@ namespace Teldavia.Challenge.UI
             alternativeText.color = Color.white;
         }
 
-        public void SetSelected(bool s)
+        public void SetSelected(bool selected)
         {
-            bgImage.color = s ? Color.green : Color.white;
+            bgImage.color = selected ? Color.green : Color.white;
 
             alternativeText.color = bgImage.color;
             Singleton<AudioManager>.Instance.PlayUISFX(SFX.UI_TABLET_CLICK_SELECTION);
