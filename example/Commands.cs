@@ -103,7 +103,7 @@ namespace Example
                 var handlers = target.GetComponents<MonoBehaviour>().Where(m => m.enabled && m is IEventSystemHandler).ToList();
                 if (button == null && toggle == null && handlers.Count == 0) continue;
                 if (!Reachable(t)) return "ignored: input blocked at " + target.name;
-                var data = new PointerEventData(EventSystem.current) { position = (Vector2)t.position };
+                var data = new PointerEventData(EventSystem.current) { position = t.position };
                 foreach (var h in handlers.OfType<IPointerDownHandler>()) h.OnPointerDown(data);
                 foreach (var h in handlers.OfType<IPointerUpHandler>()) h.OnPointerUp(data);
                 foreach (var h in handlers.OfType<IPointerClickHandler>()) h.OnPointerClick(data);

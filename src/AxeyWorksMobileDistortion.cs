@@ -23,6 +23,6 @@ public class AxeyWorksMobileDistortion : MonoBehaviour {
         float moveValue = Time.deltaTime * 0.1f * distanceFromPlayer * Random.value;
         waveAndDistance.x += moveValue; waveAndDistance.y -= moveValue; 
 
-        Material.SetVector("_WaveAndDistance", new Vector4(waveAndDistance.x, waveAndDistance.y, waveAndDistance.z, waveAndDistance.w));
+        Material.SetVector("_WaveAndDistance", waveAndDistance);
     }
 }

@@ -27,7 +27,7 @@ public class CFX_AutoStopLoopedEffect : MonoBehaviour
             {
                 GetComponent<ParticleSystem>().Stop(true);
 
-                CFX_Demo_Translate translation = gameObject.GetComponent<CFX_Demo_Translate>() as CFX_Demo_Translate;
+                CFX_Demo_Translate translation = gameObject.GetComponent<CFX_Demo_Translate>();
                 if (translation != null)
                 {
                     translation.enabled = false;

@@ -190,7 +190,7 @@ public class Zorg : InteractableBase
 
     private void SetHealthBar()
     {
-        float percentage = (float)currentHealth / (float)_maxHealth;
+        float percentage = (float)currentHealth / _maxHealth;
         _healthBarImage.CrossFadeColor(_healthColor.Evaluate(percentage), 0.3f, false, true, true);
         DOTween.To(() => _healthBarImage.fillAmount, (x) => _healthBarImage.fillAmount = x, percentage, 0.3f);
     }
@@ -274,7 +274,7 @@ public class Zorg : InteractableBase
     {
         RaycastHit hit;
         if (Physics.SphereCast(new Ray(transform.position + Vector3.up, transform.forward), 1f, out hit, _attackRange,
-             (int)_layerHitMask, QueryTriggerInteraction.Collide))
+             _layerHitMask, QueryTriggerInteraction.Collide))
         {
             PlayerController.instance.Hit(_attackDamage, this, hit.point);
         }

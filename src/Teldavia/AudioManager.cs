@@ -187,9 +187,7 @@ namespace Teldavia
         #region Public
         public AudioClip GetClip(SFX sfx)
         {
-            var result = _audioPool.GetSFX(sfx);
-
-            return result;
+            return _audioPool.GetSFX(sfx);
         }
 
         /// <summary>

@@ -169,14 +169,12 @@ namespace Teldavia
                 return;
             }
 
-            LoginInfo info = wsReturn;
-
-            switch (info.status.code)
+            switch (wsReturn.status.code)
             {
                 case ConnectionResponse.OK:
                     {
                         OpenLoadingPanel("Sincronizando dados.");
-                        UserProfile.Instance.SetLoginInfo(_userField.text, _passField.text, info);
+                        UserProfile.Instance.SetLoginInfo(_userField.text, _passField.text, wsReturn);
 
                         UserProfile.Instance.OnConceptMapUpdatedByRemoteEvent += UserProfile_ConceptMapUpdatedByRemoteHandler;
                         
@@ -185,8 +183,8 @@ namespace Teldavia
                     break;
 
                 case ConnectionResponse.LOGIN_ERROR:
-                    AnalyticsManager.Instance.SendLoginError(info.status.message);
-                    OpenFeedbackPanel(info.status.message);
+                    AnalyticsManager.Instance.SendLoginError(wsReturn.status.message);
+                    OpenFeedbackPanel(wsReturn.status.message);
                     _sendButton.interactable = true;
                     break;
             }

@@ -47,7 +47,7 @@ namespace Teldavia
 
         public float CurrentEnergyPercent
         {
-            get { return (float)_currentyEnergy / (float)_maxEnergy; }
+            get { return (float)_currentyEnergy / _maxEnergy; }
         }
         public int CurrentEnergy
         {
@@ -229,9 +229,7 @@ namespace Teldavia
 
                 if (diff > alignedAngle)
                 {
-                    Quaternion result;
-
-                    result = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(goalDirection), Time.deltaTime * _agent.angularSpeed);
+                    Quaternion result = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(goalDirection), Time.deltaTime * _agent.angularSpeed);
 
                     Vector3 euler = result.eulerAngles;
                     euler.x = 0;

@@ -23,8 +23,7 @@ namespace Teldavia
         public QualityLevel Quality {
             get
             {
-                int setting = PersistenceManager.Instance.GetInt("S_QUALITY", 2);
-                return (QualityLevel)setting;
+                return (QualityLevel)PersistenceManager.Instance.GetInt("S_QUALITY", 2);
             }
 
             set

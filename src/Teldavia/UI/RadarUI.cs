@@ -41,12 +41,9 @@ namespace Teldavia.UI {
 
             WaitForSeconds smallInterval = new WaitForSeconds(0.25f);
 
-            int total = 0;
-
             for (int i = 0; i <= 3; i++) {
                 for (int j = 1; j <= stars[i]; j++) {
                     _challenge[i].SetStars(j);
-                    total++;
 
                     AudioManager.Instance.PlayUISFX(SFX.UI_TABLET_STAR_COUNTER);
                     yield return smallInterval;

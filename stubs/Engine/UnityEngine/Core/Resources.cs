@@ -18,9 +18,8 @@ namespace UnityEngine
 
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        public static Object Load(string path, Type systemTypeInstance)
+        public static Object Load(string path, Type type)
         {
-            var type = systemTypeInstance;
             var r = registered.LastOrDefault(x => x.path == path && type.IsInstanceOfType(x.asset) && x.asset).asset;
             if (r != null) return r;
             if (cache.TryGetValue((path, type), out r) && r) return r;

@@ -31,7 +31,7 @@ namespace UnityEngine
 
         public Color Evaluate(float time)
         {
-            Color c = Sample(colorKeys, k => k.time, k => (Vector4)k.color, time);
+            Color c = Sample(colorKeys, k => k.time, k => k.color, time);
             c.a = Sample(alphaKeys, k => k.time, k => new Vector4(k.alpha, 0, 0, 0), time).x;
             return c;
         }
