@@ -23,7 +23,7 @@ namespace Teldavia
         public QualityLevel Quality {
             get
             {
-                return (QualityLevel)PersistenceManager.Instance.GetInt("S_QUALITY", 2);
+                return (QualityLevel)PersistenceManager.Instance.GetInt("S_QUALITY", (int)QualityLevel.High);
             }
 
             set

@@ -48,13 +48,13 @@ namespace Teldavia.Map
 
         /// <summary>
         /// The release type must be set before SetupEpisode, because SetStars reads it. The scene
-        /// is enum value 3 plus the level, so level 2 gives 5. Guests are blocked above level 1
+        /// is E0 plus the level, so level 2 gives E2. Guests are blocked above level 1
         /// whatever the profile says.
         /// </summary>
         public void SetLevel(int level)
         {
             _myLevel = level;
-            _teldaviaScene = (TeldaviaScene)(3 + _myLevel);
+            _teldaviaScene = TeldaviaScene.E0 + _myLevel;
             _episodeStrIndex = _myLevel.ToString();
             _myLiberationType = Singleton<UserProfile>.Instance.conceptMap.episodes[_episodeStrIndex].releaseType;
 
