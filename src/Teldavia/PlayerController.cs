@@ -26,24 +26,24 @@ namespace Teldavia
             }
         }
 
-        [UnityEngine.SerializeField] private ParticleSystem _hitEffectPrefab;
+        [SerializeField] private ParticleSystem _hitEffectPrefab;
         private ParticleSystem _hitEffectInstance;
 
 
-        [UnityEngine.HideInInspector] public UnityEvent OnCarryableLifted = new UnityEvent();
-        [UnityEngine.HideInInspector] public UnityEvent OnCarryableDroped = new UnityEvent();
+        [HideInInspector] public UnityEvent OnCarryableLifted = new UnityEvent();
+        [HideInInspector] public UnityEvent OnCarryableDroped = new UnityEvent();
 
-        [UnityEngine.HideInInspector] public UnityEvent OnEnergyChanged = new UnityEvent();
+        [HideInInspector] public UnityEvent OnEnergyChanged = new UnityEvent();
 
-        [UnityEngine.HideInInspector] public DestinationEvent OnStartMove = new DestinationEvent();
-        [UnityEngine.HideInInspector] public UnityEvent OnReachDestination = new UnityEvent();
+        [HideInInspector] public DestinationEvent OnStartMove = new DestinationEvent();
+        [HideInInspector] public UnityEvent OnReachDestination = new UnityEvent();
 
 
-        [UnityEngine.HeaderAttribute("Attributes")]
-        [UnityEngine.SerializeField] private int _maxEnergy = 10;
-        [UnityEngine.SerializeField] private int _currentyEnergy = 10;
-        [UnityEngine.SerializeField] private float _minSpeed = 3;
-        [UnityEngine.SerializeField] private float _maxSpeed = 7;
+        [Header("Attributes")]
+        [SerializeField] private int _maxEnergy = 10;
+        [SerializeField] private int _currentyEnergy = 10;
+        [SerializeField] private float _minSpeed = 3;
+        [SerializeField] private float _maxSpeed = 7;
 
         public float CurrentEnergyPercent
         {
@@ -63,21 +63,21 @@ namespace Teldavia
             get { return _freezed; }
         }
 
-        [UnityEngine.SerializeField] private LayerMask _interactionMask;
+        [SerializeField] private LayerMask _interactionMask;
 
-        [UnityEngine.HeaderAttribute("Components")]
-        [UnityEngine.SerializeField] private ParticleSystem attackFX;
-        [UnityEngine.SerializeField] private starFxController starsFx;
-        [UnityEngine.SerializeField] private Transform carriableAnchor;
-        [UnityEngine.SerializeField] private Animator _animator;
-        [UnityEngine.SerializeField] private NavMeshAgent _agent;
+        [Header("Components")]
+        [SerializeField] private ParticleSystem attackFX;
+        [SerializeField] private starFxController starsFx;
+        [SerializeField] private Transform carriableAnchor;
+        [SerializeField] private Animator _animator;
+        [SerializeField] private NavMeshAgent _agent;
 
-        [UnityEngine.HeaderAttribute("Move & Animation Params")]
-        [UnityEngine.SerializeField] private float animationDamp = .2f;
-        [UnityEngine.SerializeField] private float alignedAngle = 2.0f;
+        [Header("Move & Animation Params")]
+        [SerializeField] private float animationDamp = .2f;
+        [SerializeField] private float alignedAngle = 2.0f;
 
 
-        [UnityEngine.HeaderAttribute("Tablet View")]
+        [Header("Tablet View")]
         public Transform tablet3DPivot;
         public GameObject meshAventureiro;
         public GameObject meshTabletPlayer;

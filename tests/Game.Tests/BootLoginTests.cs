@@ -151,7 +151,7 @@ namespace Game.Tests
             Assert.Equal(("0 B", 35), (Text("BundlesTotal"), Commands.Show().Split("Não encontrado").Length - 1));
             Assert.False(File.Exists(Path.Combine(DataDir, "bundles", "essentials")));
 
-            // J04: with the essentials gone, Login points to this panel.
+            // With the essentials gone, Login points to this panel.
             Do("click CloseBundlesButton");
             Login("aluno", "aluno123");
             Assert.True(Shows("FeedbackText: Pacote Básico"));
@@ -232,7 +232,7 @@ namespace Game.Tests
             Assert.True(Soon(() => Scene == "T4_Intro"));
             Assert.True(UserProfile.Instance.IsGuest);
 
-            // J07: the intro requests E0 at once, behind "Carregando...".
+            // The intro requests E0 at once, behind "Carregando...".
             bool loading = false;
             Assert.True(Soon(() => (loading |= Shows("FeedbackText: Carregando...")) && Scene == "T4E0" && !Shows("Carregando")));
             Assert.True(File.Exists(Path.Combine(DataDir, "bundles", "g4e0")));
