@@ -56,17 +56,17 @@ public class AnimationsID
     // Cube
     public static readonly int CubeConsumed = Animator.StringToHash("Consumed");
     
-    // 科技树开关
+    // TEC
     public static readonly int TecOpen = Animator.StringToHash("open");
 
-    // 终符背板
+    // Computer screen
     public static readonly int TurnOnComputerScreen = Animator.StringToHash("TurnOn");
     public static readonly int TurnOffComputerScreen = Animator.StringToHash("TurnOff");
     
-    // Tablet页面
+    // Tablet
     public static readonly int TabletOpen = Animator.StringToHash("Open");
     
-    // Tablet页面 SceneSelection
+    // Tablet on the map (scene selection)
     public static readonly int TabletOpenOnMap = Animator.StringToHash("open");
     /// <summary>
     /// The open hash above uses lowercase "open", the same string and integer as TecOpen, while
