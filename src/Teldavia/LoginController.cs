@@ -69,7 +69,7 @@ namespace Teldavia
 
             if (_userField.text == "" || _passField.text == "")
             {
-                OpenFeedbackPanel($"Favor digitar usuário e senha.");
+                OpenFeedbackPanel("Favor digitar usuário e senha.");
                 AudioManager.Instance.PlayUISFX(SFX.UI_TABLET_INVALID);
                 return;
             }

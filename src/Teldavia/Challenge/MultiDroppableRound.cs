@@ -156,7 +156,7 @@ namespace Teldavia.Challenge
                     }
                     else if (carryables.Length > 0)
                     {
-                        if (!carryables.All(a => a.GetComponent<Carryable>().carryableID == item.groupID))
+                        if (!carryables.All(a => a.carryableID == item.groupID))
                         {
                             return false;
                         }
